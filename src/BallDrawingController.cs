@@ -39,8 +39,8 @@ public class BallDrawingController : BingoGameComponentBase, IBingoBallDrawer
 	{
 		bingoBall.gameObject.SetActiveRecursively(false);
 		m_iDrawnBallCount = 0;
-		m_vDrawnBalls = new bool[Defs.MAX_BINGO_NUMBERS];
-		for (int i=0; i<Defs.MAX_BINGO_NUMBERS; i++)
+		m_vDrawnBalls = new bool[Defs.MAX_DRAWN_BALLS];
+		for (int i=0; i<Defs.MAX_DRAWN_BALLS; i++)
 		{
 			m_vDrawnBalls[i] = false;
 		}

@@ -36,7 +36,7 @@ public class BingoBallDrawingUpdater : BingoGameComponentBase
 
 	protected IEnumerator DrawUpdater()
 	{
-		while(m_iCurrentBall < Defs.MAX_BINGO_NUMBERS)
+		while(m_iCurrentBall < Defs.MAX_DRAWN_BALLS)
 		{
 			int iNumber = m_vBallsToDraw[m_iCurrentBall];
 			float fInterval = GetNextInterval();

@@ -156,9 +156,9 @@ public class BingoCardSwitcher : IPlayerCardListener
 	{
 		BallData[][] gridData = card.m_BallGroupData.m_vBallData;
 
-		for (int row=0; row < Defs.MAX_COLUMN_PER_CARD; row++)
+		for (int row=0; row < Defs.CARD_DIMENSION; row++)
 		{
-			for (int col=0; col < Defs.MAX_COLUMN_PER_CARD; col++)
+			for (int col=0; col < Defs.CARD_DIMENSION; col++)
 			{
 				
 				BallData data = gridData[row][col];

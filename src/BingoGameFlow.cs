@@ -203,7 +203,7 @@ public class BingoGameFlow
 		
 		if ( Player.m_data.Token )
 		{
-			RoomCookieManager.SetCookie( RoomCookieManager.COOKIE_TYPE.ROOM_STATE, ( ( (int)ToRoomState( m_eStateFlow ) )).ToString(), true );
+			RoomCookieManager.SetCookie( Defs.GAME_ROOM_GAME_STATUS, ( ( (int)ToRoomState( m_eStateFlow ) )).ToString(), true );
 		}
 	}
 	#endregion

@@ -52,7 +52,11 @@ public class BingoInitializer : InitializerBase
 
     protected override IEnumerator OnLoadStart()
     {
-        OnSplashScreenEnd();
+        splashScreen.Open( OnSplashScreenEnd );
+        while( m_IsAtSplashScreen )
+        {
+            yield return null;
+        }
         Lokaki.SetCurrentLanguage( BingoSaveList.GetLanguage() );
         m_sLoadingText = Lokaki.GetText( 165 );
         m_LabelLoading.Text = m_sLoadingText ;

@@ -62,7 +62,7 @@ public class BingoSaveList
     /// <param name="sCheck"></param>
 	public static void SaveMoneyInfo( int iMoney, bool bBingoStarted, string sCheck )
 	{
-		PlayerData data = Player.m_data ;
+		GameRoomPlayerData data = Player.m_data ;
         int orgMoney = data.iMoney;
 		
 		string playerId = GetPlayerId();

@@ -150,7 +150,7 @@ public class Bot : GameRoomPlayerData , IBingoCardController
     {
         Hashtable pHash = GameMultiplayerScript.MakeCardNumberChangeMsg(iCardIndex, (int)state, row, col);
         string jsonString = MiniJSON.JsonEncode(pHash);
-        SendMessage(jsonString, (int)GameNet.MESSAGE_TYPE.CARD_NUMBER_CHANGE);
+        SendMessage(jsonString, GameMultiplayerScript.MESSAGE_TYPE_BALL_MARKED);
 
         m_vCorrectAmount[iCardIndex]++;
         CheckBingo(iCardIndex);

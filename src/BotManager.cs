@@ -103,7 +103,7 @@ public class BotManager : BingoGameComponentBase
             for (int i = 0; i < pBot.m_iCardAmount; i++)
             {
                 Log("Bot Bought a card!!!!");
-                pBot.SendMessage(jsonString, (int)GameNet.MESSAGE_TYPE.HOUSE_POT);
+                pBot.SendMessage(jsonString, GameMultiplayerScript.MESSAGE_TYPE_HOUSEPOT);
                 yield return new WaitForSeconds(fDebugQuickTime);
             }
             yield return new WaitForSeconds(fDebugQuickTime);            
@@ -179,7 +179,7 @@ public class BotManager : BingoGameComponentBase
             data["message"] = "ok man.. I'm ready to receive bingo..";
             string jsonString = MiniJSON.JsonEncode(data);
             Log("BOT is ok.. CHECK.." + pBot.iPlayerId);
-            pBot.SendMessage(jsonString, (int)GameNet.MESSAGE_TYPE.END_ROOM);
+            pBot.SendMessage(jsonString, GameMultiplayerScript.MESSAGE_TYPE_BINGO_FINISH);
             yield return new WaitForSeconds(2);
         }
     }
@@ -192,7 +192,7 @@ public class BotManager : BingoGameComponentBase
     {
         Log("!!OnPlayerJoinRoom!!");
         
-        if (GetGameMultipl().m_GamePlayMenu.m_pGameFlow.GetState() == GameNet.GAME_STATES.STATE_COUNTDOWN)
+        if (GetGameMultipl().m_GamePlayMenu.m_pGameFlow.GetState() == StateFlow_e.ST_COUNTDOWN)
         {
             if (m_bBotsEnabled == true)
             {
@@ -252,7 +252,7 @@ public class BotManager : BingoGameComponentBase
                 pHash["card" + iCard] = sDebug;
             }
             pHash["message"] = "r u Rdy?";
-            pBot.SendMessage(MiniJSON.JsonEncode(pHash), (int)GameNet.MESSAGE_TYPE.ROOM_DERIVE);
+            pBot.SendMessage(MiniJSON.JsonEncode(pHash), GameMultiplayerScript.MESSAGE_TYPE_ARE_YOU_READY);
             GamePlayMenu.GetInstance().opponentsController.SetOpponentCard(pBot.iPlayerId, pBot);
         }
 
@@ -296,7 +296,7 @@ public class BotManager : BingoGameComponentBase
     {
         if (m_iBotJoinWaiting < 0)
         {
-            if (GetGameMultipl().m_GamePlayMenu.m_pGameFlow.GetState() == GameNet.GAME_STATES.STATE_OPEN_ROOM)
+            if (GetGameMultipl().m_GamePlayMenu.m_pGameFlow.GetState() == StateFlow_e.ST_COUNTDOWN)
             {
                 StopAllCoroutines();
                 Log("OnUserJoin... kicking bots");
@@ -320,7 +320,7 @@ public class BotManager : BingoGameComponentBase
     public void OnUserLeft()
     {
         Log("OnUserLeft");
-        if ((!m_bBotsIsGettingOut) && (GetGameMultipl().m_GamePlayMenu.m_pGameFlow.GetState() == GameNet.GAME_STATES.STATE_OPEN_ROOM))
+        if ((!m_bBotsIsGettingOut) && (GetGameMultipl().m_GamePlayMenu.m_pGameFlow.GetState() == StateFlow_e.ST_COUNTDOWN))
         {
             CheckEnoughPlayer();
         }
@@ -391,7 +391,7 @@ public class BotManager : BingoGameComponentBase
     /// <param name="sMessage">message diry</param>
     public void Log(string sMessage)
     {
-        Utils.Log("BOT " + sMessage);
+        Defs.Log("BOT " + sMessage);
     }
     
     /// <summary>

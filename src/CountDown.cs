@@ -15,15 +15,15 @@ public class CountDown : BingoRoomMenuBase
 
 	public GamePlayMenu gamePlayMenu;
 
-	private BingoPlayerBase[]	m_vPlayerViews				= new BingoPlayerBase[BingoGameUtility.MAX_PLAYER_PER_ROOM];
+	private BingoPlayerBase[]	m_vPlayerViews				= new BingoPlayerBase[Defs.MAX_PLAYER];
 
 
 	protected override void Start ()
 	{
 		base.Start();
 
-		int iHalfSize = BingoGameUtility.MAX_PLAYER_PER_ROOM / 2;
-		for (int i=0; i<BingoGameUtility.MAX_PLAYER_PER_ROOM; i++)
+		int iHalfSize = Defs.MAX_PLAYER / 2;
+		for (int i=0; i<Defs.MAX_PLAYER; i++)
 		{
 			BingoPlayerBase pPlayerView = (BingoPlayerBase)Instantiate(PlayerViewSample);
 			
@@ -53,7 +53,7 @@ public class CountDown : BingoRoomMenuBase
 
 	protected void UpdateInfo()
 	{
-		for (int i=0; i<BingoGameUtility.MAX_PLAYER_PER_ROOM; i++)
+		for (int i=0; i<Defs.MAX_PLAYER; i++)
 		{
 			BingoPlayerBase pPlayerView = m_vPlayerViews[i];
 			if (pPlayerView != null && m_RoomData.vPlayers[i] != null)

@@ -142,6 +142,38 @@ public static class Defs
 	public	const	int 	ACHIEVEMENT_BINGO_30				= 24;
 	public	const	int 	ACHIEVEMENT_BINGO_50				= 25;
 	public	const	int 	ACHIEVEMENT_BINGO_CONSEC_5			= 26;
+
+	public	enum	m_eAchievement
+	{
+		il8nTrophyCollector			= ACHIEVEMENT_JOKER_MASTER,
+		il8nPhototrophyCollector	= ACHIEVEMENT_KING_MASTER,
+		il8nBootsCollector			= ACHIEVEMENT_PRINCESS_MASTER,
+		il8nAbstractCollector		= ACHIEVEMENT_WARRIOR_MASTER,
+		il8nAvatarCollector			= ACHIEVEMENT_WITCH_MASTER,
+		il8nPokerCollector			= ACHIEVEMENT_WIZARD_MASTER,
+		il8nTrophyKeeper			= ACHIEVEMENT_MASTER_OF_TROPHIES,
+		il8nHighroller				= ACHIEVEMENT_LUCKY_10,
+		il8nLuckyGambler			= ACHIEVEMENT_LUCKY_50,
+		il8nSlotMachineMaster		= ACHIEVEMENT_LUCKY_100,
+		il8nLuckycharm				= ACHIEVEMENT_FIRST_BINGO,
+		il8nBingoProfessional		= ACHIEVEMENT_BINGO_5,
+		il8nLuckySeat				= ACHIEVEMENT_BINGO_CONSEC_2,
+		il8nBingoStarter			= ACHIEVEMENT_MEDAL_BRONZE,
+		il8nBingoMiner				= ACHIEVEMENT_MEDAL_SILVER,
+		il8nBingoTitan				= ACHIEVEMENT_MEDAL_GOLD,
+		il8n6864la36				= ACHIEVEMENT_COMMITED_PLAYER,
+		il8n6862l90b				= ACHIEVEMENT_COMMITED_PLAYER_15,
+		il8n686213e6				= ACHIEVEMENT_COMMITED_PLAYER_20,
+		il8nBingoExpert				= ACHIEVEMENT_BINGO_10,
+		il8nBingomaniac				= ACHIEVEMENT_BINGO_30,
+		il8nBingoGod				= ACHIEVEMENT_BINGO_50,
+		il8nUnbeatable				= ACHIEVEMENT_BINGO_CONSEC_5
+	}
+	
+	public	enum	m_eBonusIDs
+	{
+		il8nFreeGame				= 500
+	}
 	
 	public	const	int 	ACHIEVEMENT_AMOUNT_WON_SLOTMACHINE_1	= 10;
 	public	const	int 	ACHIEVEMENT_AMOUNT_WON_SLOTMACHINE_2    = 50;

@@ -265,7 +265,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		{		
 			CheatSystem.QuitIfIndex(12);
 			m_GamePlayMenu.opponentsController.ClearStatus();
-			m_GamePlayMenu.opponentsController.SetOpponentStatus(Player.m_data.iPlayerId, OpponentStatus_e.READY);
+			m_GamePlayMenu.opponentsController.SetOpponentStatus(Player.m_data.iPlayerId, OpponentsController.OPPONENT_STATUS_READY);
 			SendAreYouReadyMessage();
 			int i = 0;
 			while(!CheckPlayers() && i < 10)
@@ -381,7 +381,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		if (eBingoMode == BingoChecker.BINGO_MODE.Sequence)
 			CheatSystem.QuitIfIndex(2);
 
-		if (eBingoMode == BingoChecker.BINGO_MODE.Simple)
+		if (eBingoMode == BingoChecker.BINGO_MODE.FullCard)
 			CheatSystem.QuitIfIndex(3);
 	}
 
@@ -448,7 +448,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		if (Player.m_data.Token)
 		{			
 			SendHousePotChangeMessage(m_GamePlayMenu.GetRoomData().GetCurrentPot(), COUNTDOWN_CHECK_EVERYBODY);	
-			RoomCookieManager.SetCookie(RoomCookieManager.ROOM_COOKIE_REMAINING_TIME, iRemaining + "", true);	
+			RoomCookieManager.SetCookie(Defs.GAME_ROOM_TIME, iRemaining + "", true);	
 		}
 		if (iUserId == COUNTDOWN_SET_EVERYBODY)
 		{//change local time
@@ -483,7 +483,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		if (iUserId == COUNTDOWN_CHECK_EVERYBODY
 		    && Player.m_data.Token)
 		{
-			RoomCookieManager.SetCookie(RoomCookieManager.ROOM_COOKIE_CURRENT_POT, iGoldAmount + "", true);	
+			RoomCookieManager.SetCookie(Defs.GAME_ROOM_HOUSE_POT, iGoldAmount + "", true);	
 		}
 	}
 
@@ -632,7 +632,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		}
 		else if (type == MESSAGE_TYPE_READY)
 		{
-			m_GamePlayMenu.opponentsController.SetOpponentStatus(userId, OpponentStatus_e.READY);			
+			m_GamePlayMenu.opponentsController.SetOpponentStatus(userId, OpponentsController.OPPONENT_STATUS_READY);			
 			FillCardsFromJson(jDataHelper, userId);		
 		}
 		else if (type == MESSAGE_TYPE_ARE_YOU_READY)
@@ -974,10 +974,10 @@ public class GameMultiplayerScript : MonoBehaviour
 				Log("Error converting cookie to int (state)");
 			}
 			
-			RoomCookieManager.SetCookie(RoomCookieManager.ROOM_COOKIE_GAME_STATE, iState + "", false);
-			RoomCookieManager.SetCookie(RoomCookieManager.ROOM_COOKIE_CURRENT_POT, m_GamePlayMenu.GetRoomData().GetCurrentPot() + "", false);		 
-			RoomCookieManager.SetCookie(RoomCookieManager.ROOM_COOKIE_CURRENT_BALL, GamePlayMenu.GetInstance().GetCurrentBall() + "", false);
-			RoomCookieManager.SetCookie(RoomCookieManager.ROOM_COOKIE_REMAINING_TIME, m_GamePlayMenu.prepareGame.GetRemainingTime() + "", true);
+			RoomCookieManager.SetCookie(Defs.GAME_ROOM_GAME_STATUS, iState + "", false);
+			RoomCookieManager.SetCookie(Defs.GAME_ROOM_HOUSE_POT, m_GamePlayMenu.GetRoomData().GetCurrentPot() + "", false);		 
+			RoomCookieManager.SetCookie(Defs.GAME_ROOM_GAME_BALL_INDEX, GamePlayMenu.GetInstance().GetCurrentBall() + "", false);
+			RoomCookieManager.SetCookie(Defs.GAME_ROOM_TIME, m_GamePlayMenu.prepareGame.GetRemainingTime() + "", true);
 			SetTokenId(Player.m_data.iPlayerId);
 			SendTokenNotificationMessage();
 			m_GamePlayMenu.OnTokenChanged();

@@ -523,7 +523,7 @@ public class GamePlayMenu
 			if( iBingoDetectedNumber != -1 )
 				OnFirstBingo(Player.m_data.iPlayerId );
 		}
-		else if( m_CurrentBingoMode == BingoChecker.BINGO_MODE.Full ) {
+		else if( m_CurrentBingoMode == BingoChecker.BINGO_MODE.FullCard ) {
 			PlayerBingo();
 		}
 	}
@@ -555,7 +555,7 @@ public class GamePlayMenu
 	
 	public void OnBingoCalled( int winnerId, bool bNotify ) {
 		if( MultiplayerScript && bNotify ) {
-			if( m_CurrentBingoMode == BingoChecker.BINGO_MODE.Full && !BingoButton.gameObject.active  && GetRoomData().HasEnoughPlayerWithCard() ) {
+			if( m_CurrentBingoMode == BingoChecker.BINGO_MODE.FullCard && !BingoButton.gameObject.active  && GetRoomData().HasEnoughPlayerWithCard() ) {
 				m_CurrentBingoMode = BingoChecker.BINGO_MODE.Sequence;
 				OnFirstBingo(Player.m_data.iPlayerId);
 				return;
@@ -648,7 +648,7 @@ public class GamePlayMenu
 		if( eBingoMode == BingoChecker.BINGO_MODE.Sequence ) {
 			OnFirstBingo(winnerId, false);
 		}
-		else if( eBingoMode == BingoChecker.BINGO_MODE.Full ) {
+		else if( eBingoMode == BingoChecker.BINGO_MODE.FullCard ) {
 			OnBingoCalled(winnerId, false);
 		}
 	}
@@ -787,7 +787,7 @@ public class GamePlayMenu
 				Log("trocou... tá feliz??");
 				m_pGameFlow.SetState(StateFlow_e.ST_WAITING_SERVER);
 				MultiplayerScript.CancelInvoke("SendTokenNotificationMessage");
-				Invoke("UpdateTokenChecker", MultiplayerScript.m_fTimeToCheckToken + 1);
+				MultiplayerScript.Invoke("UpdateTokenChecker", MultiplayerScript.m_fTimeToCheckToken + 1);
 			}
 		}
 	}

@@ -907,7 +907,7 @@ public class GameRoom: BingoMenuBase
 		m_ClickedGameRoom = null;
 		m_bWaitingPlayerEnter = true;
 		Player.m_data.Token = true;
-		gamePlayMenu.MultiplayerScript.CheckToken();
+		GamePlayMenu.GetInstance().MultiplayerScript.CheckToken();
 		ManualHide();		
 		Invoke("ShowLoadScreen", Defs.DEFAULT_ANIM_DUR);
 		TimeoutSystem.StartTimeout(BackToGameRoom, OnTimeOut);

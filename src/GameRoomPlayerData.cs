@@ -156,7 +156,7 @@ public class GameRoomPlayerData
 		iMoney -= iPositiveMoney ;
         LordaRioFacade.AddItemToPlayerInventoryById( 1, -iPositiveMoney );
 		
-		LordaRioFacade.SetUserData( (int)Defs.eStaticInfoId.SpinningMachineCoins, iMoney.ToString() ) ;
+		LordaRioFacade.SetUserData( Defs.UCOOKIES_GOLD_PLAYER, iMoney.ToString() ) ;
 		
 		m_iPendingMoney += iPositiveMoney;
 	}
@@ -166,7 +166,7 @@ public class GameRoomPlayerData
 		iMoney += iPositiveMoney ;
         LordaRioFacade.AddItemToPlayerInventoryById( 1, iPositiveMoney );
 
-		LordaRioFacade.SetUserData( (int)Defs.eStaticInfoId.SpinningMachineCoins, iMoney.ToString() ) ;
+		LordaRioFacade.SetUserData( Defs.UCOOKIES_GOLD_PLAYER, iMoney.ToString() ) ;
 	}
 	
 	///////////////////////////////////////////////////////////////////////////////////////
@@ -202,31 +202,31 @@ public class GameRoomPlayerData
 	public void SetRoundsPlayed( int iRounds )
 	{
 		m_iRoundsPlayed = iRounds;
-		LordaRioFacade.SetUserData( (int)Defs.eStaticInfoId.RoundsPlayed, iRounds.ToString() );
+		LordaRioFacade.SetUserData( Defs.UCOOKIES_ROUNDS_PLAYED, iRounds.ToString() );
 	}
 	
 	public void SetBingoWon( int iWon )
 	{
 		m_iBingoWon = iWon;
-		LordaRioFacade.SetUserData( (int)Defs.eStaticInfoId.BingoRoomsWon, iWon.ToString() );
+		LordaRioFacade.SetUserData( Defs.UCOOKIES_BINGOS_WON, iWon.ToString() );
 	}
 	
 	public void SetTimePlayed( int iTime )
 	{
 		m_iTimePlayed = iTime;
-		LordaRioFacade.SetUserData( (int)Defs.eStaticInfoId.TimePlayed, iTime.ToString() );
+		LordaRioFacade.SetUserData( Defs.UCOOKIES_TIME_PLAYED, iTime.ToString() );
 	}
 	
 	public void SetSlotMachineWon( int iWon )
 	{
 		m_iSlotMachineWon = iWon;
-		LordaRioFacade.SetUserData( (int)Defs.eStaticInfoId.SlotRoundsWon, iWon.ToString() );
+		LordaRioFacade.SetUserData( Defs.UCOOKIES_SLOT_MACHINE_WON, iWon.ToString() );
 	}
 	
 	public void SetLastReward( long lLast )
 	{
 		m_lLastReward = lLast;
-		LordaRioFacade.SetUserData( (int)Defs.eStaticInfoId.LastReward, lLast.ToString() );
+		LordaRioFacade.SetUserData( Defs.UCOOKIES_LAST_DAILY_REWARD, lLast.ToString() );
 	}
 	
 	public void AddRoundsPlayed( int iRounds )

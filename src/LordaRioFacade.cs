@@ -232,9 +232,9 @@ public class LordaRioFacade : MonoBehaviour
 			return;
 		}
 		
-		if (WebServiceCallManager.CanCall(WebServiceCallManager.SERVICE.FRIEND_LIST))
+		if (WebServiceCallManager.CanCall(Defs.WS_CATEGORY_FRIEND_LIST))
 		{
-			WebServiceCallManager.RegisterCall(WebServiceCallManager.SERVICE.FRIEND_LIST);
+			WebServiceCallManager.RegisterCall(Defs.WS_CATEGORY_FRIEND_LIST);
 		}
 		else
 		{
@@ -321,9 +321,9 @@ public class LordaRioFacade : MonoBehaviour
 			return;	
 		}
 		
-		if (WebServiceCallManager.CanCall(WebServiceCallManager.SERVICE.ROOM_INFO, sfId))
+		if (WebServiceCallManager.CanCall(Defs.WS_CATEGORY_ROOM_INFO, sfId))
 		{
-			WebServiceCallManager.RegisterCall(WebServiceCallManager.SERVICE.ROOM_INFO, sfId);
+			WebServiceCallManager.RegisterCall(Defs.WS_CATEGORY_ROOM_INFO, sfId);
 		}
 		else
 		{
@@ -380,9 +380,9 @@ public class LordaRioFacade : MonoBehaviour
 			return;	
 		}
 		
-		if (WebServiceCallManager.CanCall(WebServiceCallManager.SERVICE.ROOM_COOKIE, roomSFId))
+		if (WebServiceCallManager.CanCall(Defs.WS_CATEGORY_ROOM_COOKIE, roomSFId))
 		{
-			WebServiceCallManager.RegisterCall(WebServiceCallManager.SERVICE.ROOM_COOKIE, roomSFId);
+			WebServiceCallManager.RegisterCall(Defs.WS_CATEGORY_ROOM_COOKIE, roomSFId);
 		}
 		else
 		{

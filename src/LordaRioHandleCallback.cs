@@ -127,7 +127,7 @@ public class LordaRioHandleCallback : MonoBehaviour
 		JsonObjectHelper json = new JsonObjectHelper(jsonString);
 		int iKey = json.GetInt("key");
 		string sValue = string.Empty;
-		if(iKey != (int)Cookies.TOP_COOKIE_KEY && json.IsNull("cookie"))
+		if(iKey != Defs.UCOOKIES_COOKIES_CREATED && json.IsNull("cookie"))
 		{
 			// NULL cookies are given zero
 			LordaRioFacade.SetUserData(iKey, "0"); 
@@ -138,35 +138,35 @@ public class LordaRioHandleCallback : MonoBehaviour
 		
 		switch(iKey)
 		{
-			case (int)Cookies.ROUNDS_PLAYED_KEY:
+			case Defs.UCOOKIES_ROUNDS_PLAYED:
 			{
 				Player.m_data.m_iRoundsPlayed = int.Parse(sValue);
 			}
 			break;
-			case (int)Cookies.TIME_PLAYED_KEY:
+			case Defs.UCOOKIES_TIME_PLAYED:
 			{
 				Player.m_data.m_iTimePlayed = int.Parse(sValue);
 			}
 			break;
-			case (int)Cookies.BINGOS_WON_KEY:
+			case Defs.UCOOKIES_BINGOS_WON:
 			{
 				Player.m_data.m_iBingoWon = int.Parse(sValue);
 			}
 			break;
-			case (int)Cookies.SLOT_MACHINE_WON_KEY:
+			case Defs.UCOOKIES_SLOT_MACHINE_WON:
 			{
 				Player.m_data.m_iSlotMachineWon = int.Parse(sValue);
 			}
 			break;
-			case (int)Cookies.LAST_REWARD_TIME_KEY:
+			case Defs.UCOOKIES_LAST_DAILY_REWARD:
 			{
 				Player.m_data.m_lLastReward = long.Parse(sValue);
 				LordaRioFacade.RequestServerTime();
 			}
 		    break;
 			
-			case (int)Cookies.TOP_COOKIE_KEY:
-			if(sValue == "null") // Reseting Cookies
+			case Defs.UCOOKIES_COOKIES_CREATED:
+			if(sValue == null || sValue == "null") // Reseting Cookies
 			{
 				Player.ResetCookies();
 				Player.CheckCookies();
@@ -214,7 +214,7 @@ public class LordaRioHandleCallback : MonoBehaviour
 
 	public void onRequestFriendListCompleted(string sValue)
 	{
-		WebServiceCallManager.UnRegisterCall(WebServiceCallManager.SERVICE.FRIEND_LIST, 0);
+		WebServiceCallManager.UnRegisterCall(Defs.WS_CATEGORY_FRIEND_LIST, 0);
 
 		if (m_MainMenu)
 		{

@@ -21,8 +21,9 @@ public class MaximizedCard : BingoPopupBase
 		return m_Instance;
 	}
 
-	protected void Start()
+	protected override void Start()
 	{
+		base.Start();
 		m_Instance = this;
 	}
 

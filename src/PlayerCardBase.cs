@@ -116,7 +116,7 @@ public class PlayerCardBase : BingoGameComponentBase, IBingoCard {
 				break;
 
         }
-        VelsaniaSound.Play(audioSource, SOUND_GROUP.CLIP);
+        ClbSound.Play(audioSource, SOUND_GROUP.CLIP);
     }
 
     public void ClearState() {

@@ -129,7 +129,7 @@ public class PopupChatRoom : BingoPopupBase
     public void OnKeyboardDone(string sText)
     {
         if (sText != string.Empty)
-            gamePlayMenu.MultiplayerScript.SendChatMessage(UtilityScript.FilteredMessage(sText));
+            GamePlayMenu.GetInstance().MultiplayerScript.SendChatMessage(UtilityScript.FilteredMessage(sText));
     }
     #endregion
 }

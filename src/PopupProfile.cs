@@ -150,16 +150,16 @@ public class PopupProfile : BingoPopupBase
         int[] aCookieIDs = new int[4];
 
         //bingo's 
-        aCookieIDs[0] = (int)CookieIds.Bingo;
+        aCookieIDs[0] = Defs.UCOOKIES_BINGOS_WON;
 
         //rounds played
-        aCookieIDs[1] = (int)CookieIds.Rounds;
+        aCookieIDs[1] = Defs.UCOOKIES_ROUNDS_PLAYED;
 
         //time played
-        aCookieIDs[2] = (int)CookieIds.TimePlayed;
+        aCookieIDs[2] = Defs.UCOOKIES_TIME_PLAYED;
 
         //money earned
-        aCookieIDs[3] = (int)CookieIds.GoldWon;
+        aCookieIDs[3] = Defs.UCOOKIES_GOLD_PLAYER;
 
         m_bUserCookieInfo = m_bLeaderboardInfo = false;
 
@@ -222,16 +222,16 @@ public class PopupProfile : BingoPopupBase
 
                     switch (iKeyId)
                     {
-                        case (int)CookieIds.TimePlayed: //time played
+                        case Defs.UCOOKIES_TIME_PLAYED: //time played
                             iTime = iValue;
                             break;
-                        case (int)CookieIds.Bingo:  //bingo's
+                        case Defs.UCOOKIES_BINGOS_WON:  //bingo's
                             iBingo = iValue;
                             break;
-                        case (int)CookieIds.Rounds: //rounds played
+                        case Defs.UCOOKIES_ROUNDS_PLAYED: //rounds played
                             iRounds = iValue;
                             break;
-                        case (int)CookieIds.GoldWon:  //money earned
+                        case Defs.UCOOKIES_GOLD_PLAYER:  //money earned
                             iMoney = iValue;
                             break;
                     }

@@ -84,7 +84,7 @@ public abstract class PowerUpBase : MonoBehaviour {
         Deactive();
         iQuantity--;
         gamePlayMenu.UpdateBingoButtonState();
-        VelsaniaSound.Play(m_SoundToPlayOnComplete, SOUND_GROUP.CLIP);
+        ClbSound.Play(m_SoundToPlayOnComplete, SOUND_GROUP.CLIP);
     }
 
     protected virtual void OnActiveAnimation() {

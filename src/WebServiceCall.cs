@@ -25,7 +25,7 @@ public static class WebServiceCallManager
 		Defs.Log("[WebServiceCallManager]"+msg);
 	}
 	
-	public	static	void	RegisterCall(int category, int id)
+	public	static	void	RegisterCall(int category, int id = 0)
 	{
 		WebServiceCall call = new WebServiceCall(id);
 		if( WebServiceCalls[category] == null )
@@ -51,7 +51,7 @@ public static class WebServiceCallManager
 		
 	}
 	
-	public	static	bool	CanCall(int category, int id)
+	public	static	bool	CanCall(int category, int id = 0)
 	{		
 		if( WebServiceCalls[category] == null )
 			return true;

@@ -1,0 +1,3 @@
+// Called when a bonus item (BonusItem, GoldBonus) ends its animation.
+
+public delegate void BonusItemDelegate(BonusItem item);

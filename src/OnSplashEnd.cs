@@ -1,0 +1,3 @@
+// Called when the splash screen has finished.
+
+public delegate void OnSplashEnd();

@@ -1,0 +1,15 @@
+// States of a round (BingoGameFlow); the numbers travel in token messages, so every client shares this numbering.
+
+public enum StateFlow_e
+{
+	ST_NONE = 0,
+	ST_WAITING_RESOURCES,
+	ST_SERVER_BUILDING,
+	ST_WAITING_SERVER,
+	ST_CHECKTOKEN,
+	ST_COUNTDOWN,
+	ST_SYNCRONIZING,
+	ST_GAMERUNNING,
+	ST_BINGO,
+	ST_SYNCRONIZING_BINGO
+}
