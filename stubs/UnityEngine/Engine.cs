@@ -28,7 +28,7 @@ namespace UnityEngine
 		internal static readonly List<(Object, double)> s_Destroys = new List<(Object, double)>();
 		internal static readonly List<AsyncOperation> s_Loads = new List<AsyncOperation>();
 		internal static readonly ConcurrentQueue<(string, string, string)> s_Messages = new ConcurrentQueue<(string, string, string)>();
-		private static readonly Dictionary<(Type, string, bool), MethodInfo> s_MethodCache = new Dictionary<(Type, string, bool), MethodInfo>();
+		private static readonly Dictionary<(Type, string, Type), MethodInfo> s_MethodCache = new Dictionary<(Type, string, Type), MethodInfo>();
 
 		internal static double s_dTime;
 		internal static double s_dLevelLoadTime;
@@ -106,7 +106,7 @@ namespace UnityEngine
 
 			foreach (AsyncOperation pLoad in s_Loads.ToArray())
 			{
-				if (pLoad.m_iFrame < s_iFrame)
+				if (pLoad.m_iFrame < s_iFrame && pLoad.m_dDue <= s_dTime + EPSILON)
 				{
 					s_Loads.Remove(pLoad);
 					LoadScene(pLoad);
@@ -293,9 +293,11 @@ namespace UnityEngine
 
 		// ---- reflection calls (private and inherited methods too; the most derived declaration wins) ----
 
-		private static MethodInfo FindMethod(Type pType, string sName, bool bWithArg)
+		// pArg: the argument's type (typeof(void) for none); an overload whose parameter takes it wins, as Unity picks it
+		private static MethodInfo FindMethod(Type pType, string sName, Type pArg)
 		{
-			if (s_MethodCache.TryGetValue((pType, sName, bWithArg), out MethodInfo pFound))
+			bool bWithArg = pArg != typeof(void);
+			if (s_MethodCache.TryGetValue((pType, sName, pArg), out MethodInfo pFound))
 				return pFound;
 			for (Type pAt = pType; pFound == null && pAt != null && pAt != typeof(MonoBehaviour); pAt = pAt.BaseType)
 			{
@@ -304,11 +306,11 @@ namespace UnityEngine
 					int iParams = pMethod.GetParameters().Length;
 					if (pMethod.Name != sName || iParams > 1 || pMethod.IsGenericMethodDefinition)
 						continue;
-					if (pFound == null || iParams == (bWithArg ? 1 : 0))
+					if (pFound == null || iParams == (bWithArg ? 1 : 0) && (iParams == 0 || pArg == null || pMethod.GetParameters()[0].ParameterType.IsAssignableFrom(pArg)))
 						pFound = pMethod;
 				}
 			}
-			s_MethodCache[(pType, sName, bWithArg)] = pFound;
+			s_MethodCache[(pType, sName, pArg)] = pFound;
 			return pFound;
 		}
 
@@ -341,7 +343,7 @@ namespace UnityEngine
 		// calls the method if the behaviour has it; a returned IEnumerator runs as a coroutine
 		internal static bool Callback(MonoBehaviour pTarget, string sMethod, object value, bool bWithArg)
 		{
-			MethodInfo pMethod = FindMethod(pTarget.GetType(), sMethod, bWithArg);
+			MethodInfo pMethod = FindMethod(pTarget.GetType(), sMethod, bWithArg ? value?.GetType() : typeof(void));
 			if (pMethod == null)
 				return false;
 			if (Run(pTarget, pMethod, value) is IEnumerator pRoutine)
@@ -351,7 +353,7 @@ namespace UnityEngine
 
 		internal static IEnumerator GetRoutine(MonoBehaviour pTarget, string sMethod, object value)
 		{
-			MethodInfo pMethod = FindMethod(pTarget.GetType(), sMethod, value != null);
+			MethodInfo pMethod = FindMethod(pTarget.GetType(), sMethod, value != null ? value.GetType() : typeof(void));
 			return pMethod == null ? null : Run(pTarget, pMethod, value) as IEnumerator;
 		}
 

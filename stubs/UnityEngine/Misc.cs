@@ -53,6 +53,7 @@ namespace UnityEngine
 	{
 		internal string m_sScene;
 		internal long m_iFrame;
+		internal double m_dDue;
 		internal float m_fProgress;
 		internal bool m_bDone;
 
@@ -75,10 +76,10 @@ namespace UnityEngine
 			Engine.QuitRequested = true;
 		}
 
-		// the scene is built by Engine.SceneLoader on the next frame; objects not kept by DontDestroyOnLoad go first
+		// the scene is built by Engine.SceneLoader after the load time a phone needs; objects not kept by DontDestroyOnLoad go first
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
-			AsyncOperation pLoad = new AsyncOperation { m_sScene = name, m_iFrame = Engine.s_iFrame };
+			AsyncOperation pLoad = new AsyncOperation { m_sScene = name, m_iFrame = Engine.s_iFrame, m_dDue = Engine.s_dTime + 1.5 };
 			Engine.s_Loads.Add(pLoad);
 			return pLoad;
 		}
