@@ -116,9 +116,28 @@ public static class Scenes
 		Make("getr more", Make("Money Info Bar", pRoom), typeof(UIBtnChangePanel));
 		GameObject pPlay = Panel(pMenus, "GamePlayMenu", typeof(GamePlayMenu));
 		GameObject pDrawing = Make("Game Drawing Module", pPlay, typeof(BallDrawingController), typeof(BingoBallDrawingUpdater));
-		Make("Multiplayer", pPlay, typeof(GameMultiplayerScript));
-		Panel(pMenus, "Store", typeof(Store));
-		Panel(pMenus, "TrophiesRoom", typeof(TrophiesMenu));
+		pDrawing.GetComponent<BallDrawingController>().bingoBall = Make("bingoBall", pDrawing, typeof(BingoBall)).GetComponent<BingoBall>();	// the drawn balls' place
+		UIButton pBingo = pPlay.GetComponent<GamePlayMenu>().BingoButton = Make("BingoButton", pDrawing, typeof(UIButton)).GetComponent<UIButton>();
+		pBingo.Text = "BINGO";	// shown with the balls, once the game runs
+		Make("Multiplayer", pPlay, typeof(GameMultiplayerScript)).GetComponent<GameMultiplayerScript>().m_DebugEnable = false;	// a release build
+		Store pStore = Panel(pMenus, "Store", typeof(Store)).GetComponent<Store>();
+		// the powerups of the shop's slots 0-2 with their texts: name, info and the buy question
+		Type[] vPowerups = { typeof(StoreShift), typeof(StoreSingleDaub), typeof(StoreChanceUp) };
+		int[] vInfoIds = { 92, 93, 91 };
+		pStore.m_StorePowerup = new StorePowerupBase[vPowerups.Length];
+		for (int i = 0; i < vPowerups.Length; i++)
+		{
+			StorePowerupBase pPowerup = pStore.m_StorePowerup[i] = Make(vPowerups[i].Name, pStore.gameObject, vPowerups[i]).GetComponent<StorePowerupBase>();
+			pPowerup.NameId = 86 + i;
+			pPowerup.ItemInfoLokakiId = vInfoIds[i];
+			typeof(StoreItemBase).GetField("DescriptionLokakiId", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pPowerup, 83);
+		}
+		// Category and CategoryItem find their menu and popup three and two parents up
+		GameObject pTrophies = Panel(pMenus, "TrophiesRoom", typeof(TrophiesMenu));
+		GameObject pGrid = Make("Grid", Make("Categories", pTrophies));
+		Category[] vCategories = pTrophies.GetComponent<TrophiesMenu>().m_vCategories = new Category[Defs.MAX_CATEGORY];
+		for (int i = 0; i < vCategories.Length; i++)
+			vCategories[i] = Make("Category " + i, pGrid, typeof(Category)).GetComponent<Category>();
 		GameObject pSummary = Panel(pMenus, "Summary", typeof(Summary));
 		pSummary.GetComponent<Summary>().m_GameRoomPlayerSample = Make("m_GameRoomPlayerSample", pSummary, typeof(BingoPlayerBase), typeof(UIButton)).GetComponent<BingoPlayerBase>();
 
@@ -133,8 +152,12 @@ public static class Scenes
 		foreach (Type t in new Type[] { typeof(PopupYesCancel), typeof(PopupProfile), typeof(PopupOptions), typeof(PopupConfirmBuyIn),
 			typeof(PopupDailyReward), typeof(PopupBigSlotMachine), typeof(PopupChatRoom), typeof(PopupWinner), typeof(TrophiesPopupInfo), typeof(MaximizedCard) })
 			lPopups.Add(Make(t == typeof(PopupYesCancel) ? "Popup Yes Cancel" : t.Name, pPopups, t));
-		Make("SmallSlotMachine", lPopups[5], typeof(SmallSlotMachine));
+		GameObject pItems = Make("Items", lPopups[8]);
+		CategoryItem[] vItems = lPopups[8].GetComponent<TrophiesPopupInfo>().m_CategoryItem;
+		for (int i = 0; i < vItems.Length; i++)
+			vItems[i] = Make("Item " + i, pItems, typeof(CategoryItem)).GetComponent<CategoryItem>();
 		SlotMachine pSlot = Make("SlotMachine", pCamera, typeof(SlotMachine)).GetComponent<SlotMachine>();
+		Make("SmallSlotMachine", pSlot.gameObject, typeof(SmallSlotMachine));	// beside every menu (the round spins it); the big popup frames it
 		pSlot.gamePlayMenu = pPlay.GetComponent<UIPanel>();
 		DisableOnStart pDisable = Make("DisableOnStart", null, typeof(DisableOnStart)).GetComponent<DisableOnStart>();
 		pDisable.ObjectsToDisable = lPopups.ToArray();
@@ -144,19 +167,22 @@ public static class Scenes
 			typeof(PurchasesHandleCallback), typeof(ServerInfoHandleCallback));
 
 		GameObject pPools = Make("Pools", null);
-		foreach (string sPool in new string[] { "CrownsPool", "MoneyIconsPool", "TapImagesPool", "LoadingImagesPool" })
+		foreach (string sPool in new string[] { "MoneyIconsPool", "LoadingImagesPool" })
 			Pool(pPools, sPool);
+		foreach (string sPool in new string[] { "CrownsPool", "TapImagesPool" })
+			Pool(pPools, sPool, typeof(Renderer)).prefab.renderer.material.mainTexture = new Texture();	// the line winner's crown, the tap hint
 		Pool(pPools, "MiniNumbersPool", typeof(MinimizedCardNumber), typeof(UIButton));
 		Pool(pPools, "ChatBalloonsPool", typeof(ChatBalloon));
 		Pool(pPools, "ShadowsPool", typeof(UIButton));
 		Pool(pPools, "TextAnimatorPool", typeof(SpriteText));
 		Pool(pPools, GoldBonus.POOL_NAME, typeof(PackedSprite));
 		pDrawing.GetComponent<BallDrawingController>().m_BallViewsPool = Pool(pPools, "BallViewsPool", typeof(BingoBall));
-		pRoom.GetComponent<GameRoom>().m_RoomViewsPool = Pool(pPools, "RoomViewsPool", typeof(GameRoomItem));
+		pRoom.GetComponent<GameRoom>().m_RoomViewsPool = Pool(pPools, "RoomViewsPool", typeof(GameRoomItem), typeof(UIListItemContainer));	// a scroll list item
 
 		Make("LoadingScreenObject", null, typeof(LoadingScreenObject));
 		Make("CheatSystem", null, typeof(CheatSystem));
-		Make("AchievementGui", null, typeof(AchievementGui));
+		AchievementGui pAchievement = Make("AchievementGui", null, typeof(AchievementGui)).GetComponent<AchievementGui>();
+		pAchievement.m_AchievementDescription = Make("Description", pAchievement.gameObject, typeof(SpriteText), typeof(Lokaki)).GetComponent<Lokaki>();	// the banner's text, its first child
 		Make("BingoAudioList", null, typeof(BingoAudioList));
 		Make("ApplicationCallback", null, typeof(GuiController).Assembly.GetType("ApplicationCallback"));	// internal classes
 		Make("Features", null, typeof(GuiController).Assembly.GetType("DeviceKeyboardController"));
@@ -166,6 +192,10 @@ public static class Scenes
 		pController.m_UIManager = pCamera.GetComponent<UIManager>();
 		pController.MenuManager = pMenus.GetComponent<UIPanelManager>();
 		Fill();
+		GameRoomPlayer pSeat = pRoom.GetComponent<GameRoom>().m_RoomViewsPool.prefab.GetComponent<GameRoomItem>().PlayerSample;
+		pSeat.NameLabel.transform.parent = pSeat.m_PlayerImage.transform.parent = pSeat.m_BusyObjects.transform;	// a seat shows its player when taken
+		UIListItemContainer pChatLine = lPopups[6].GetComponent<PopupChatRoom>().m_SampleChatItem;
+		pChatLine.spriteText = Make("Text", pChatLine.gameObject, typeof(SpriteText)).GetComponent<SpriteText>();	// a chat line's label
 		Activate(pGui);
 	}
 
@@ -256,8 +286,8 @@ public static class Scenes
 
 	static object Link(Component pOwner, Type t)
 	{
-		if (t.Assembly != typeof(GuiController).Assembly)
-			return null;
+		if (t.Assembly != typeof(GuiController).Assembly || t == typeof(Lokaki))
+			return null;	// a label is each field's own
 		for (Transform pAt = pOwner.transform; pAt != null; pAt = pAt.parent)
 		{
 			Component pFound = pAt.gameObject.GetComponent(t);
@@ -318,11 +348,12 @@ public static class Commands
 			{
 				case "call": return Call(sRest.Split(' '));
 				case "show": return Show();
+				case "tap": return Tap(sRest);
 				case "wait": WaitUntil = Engine.Time + float.Parse(sRest, CultureInfo.InvariantCulture); return "";
 				case "gui": Engine.PressGuiButton(sRest); return "";
 				case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), sRest, true)); return "";
 				case "type": Engine.TypeText(sRest); return "";
-				case "pause": Engine.PauseApp(); return "";
+				case "pause": Engine.PauseApp(); UnityPlayer.UnitySendMessage("Connector", "OnApplicationResume", ""); return "";	// the SDK tells the game it is back
 				case "quit": Quit = true; return "";
 				case "": return "";
 				default: return "unknown command: " + sLine + "\n";
@@ -348,7 +379,29 @@ public static class Commands
 				pObject.SendMessage(vWords[iMethod], string.Join(" ", vWords, iMethod + 1, vWords.Length - iMethod - 1));
 			return "";
 		}
+		// a button wired to a script on an inactive object (a closed popup) reaches it as EZ GUI does: by Invoke
+		string sPath = string.Join(" ", vWords, 0, vWords.Length - 1);
+		foreach (GameObject pObject in Engine.Objects)
+		{
+			if (!pObject.active && (pObject.name == sPath || Path(pObject, null) == sPath) && pObject.GetComponent(typeof(MonoBehaviour)) != null)
+			{
+				((MonoBehaviour)pObject.GetComponent(typeof(MonoBehaviour))).Invoke(vWords[vWords.Length - 1], 0f);
+				return "";
+			}
+		}
 		return "call: no active object for '" + string.Join(" ", vWords) + "'\n";
+	}
+
+	// tap <object path>: the pointer taps that control (a room item's button), as EZ GUI's UIManager tells its input delegates
+	static string Tap(string sPath)
+	{
+		GameObject pObject = GameObject.Find(sPath);
+		AutoSpriteControlBase pControl = pObject != null ? pObject.GetComponent<AutoSpriteControlBase>() : null;
+		if (pControl == null)
+			return "tap: no active control at '" + sPath + "'\n";
+		POINTER_INFO ptr = new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP, timeSinceTap = 0.1f };
+		pControl.OnInput(ref ptr);
+		return "";
 	}
 
 	// the current panel, the open popup and the visible texts and pictures under them
@@ -373,6 +426,10 @@ public static class Commands
 			Texts(pOut, pPopup.gameObject);
 		if (LoadingScreen.m_Instance != null && LoadingScreen.m_Instance.gameObject.active)
 			Texts(pOut, LoadingScreen.m_Instance.gameObject);
+		if (Achievement.Instance != null && Achievement.Instance.m_AchievementDescription.gameObject.active)
+			Texts(pOut.Append("achievement:\n"), Achievement.Instance.gameObject);
+		foreach (string sLabel in Engine.GuiLabels)
+			pOut.Append("gui: " + sLabel.Trim() + "\n");
 		return pOut.ToString();
 	}
 
@@ -389,6 +446,10 @@ public static class Commands
 			AutoSpriteControlBase pButton = pObject.GetComponent<AutoSpriteControlBase>();
 			if (pButton != null && pButton.Text != "" && pObject.GetComponentInChildren<SpriteText>() == null)
 				pOut.Append("  " + sPath + ": [" + pButton.Text + "]\n");
+			if (pButton is UIStateToggleBtn && (((UIStateToggleBtn)pButton).StateNum != 0 || pObject.transform.parent == null || pObject.transform.parent.GetComponent<CardNumberBase>() == null))
+				pOut.Append("  " + sPath + ": state " + ((UIStateToggleBtn)pButton).StateNum + "\n");	// a card's numbers: the marked ones (BallData.STATES)
+			if (pButton is UIButton && ((UIButton)pButton).controlState == UIButton.CONTROL_STATE.DISABLED)
+				pOut.Append("  " + sPath + ": disabled\n");
 			Renderer pImage = pObject.GetComponent<Renderer>();
 			if (pImage != null && pImage.material.mainTexture != null)
 				pOut.Append("  " + sPath + ": picture\n");

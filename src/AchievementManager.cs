@@ -55,7 +55,7 @@ public class AchievementManager
 						iUserItems = LordaRioFacade.GetPlayerItemCountById(new int[]{130,131,132,133});
 						break;
 				case 4: // avatar cat (140 - 142)
-						iUserItems = LordaRioFacade.GetPlayerItemCountById(new int[]{140,141,142,142});
+						iUserItems = LordaRioFacade.GetPlayerItemCountById(new int[]{140,141,142,143});
 						break;
 				case 5:
 						iUserItems = LordaRioFacade.GetPlayerItemCountById(new int[]{150,151,152,153});
@@ -265,7 +265,7 @@ public class AchievementManager
 			{
 				return 5; // Poker items
 			}
-			else
+			else if(iTrophy < 150)
 			{
 				if(iTrophy >= 140)
 				{

@@ -144,6 +144,7 @@ public class CheatSystem : MonoBehaviour
             //19
             sPayload += "{\"nick\":\"Test Friend 19\",\"id\":\"-1\",\"online\":false,\"avatarUrl\":\"http://graph.facebook.com/100000000000019/picture\"}";
             sPayload += "]}";
+            sPayload = sPayload.Replace("}{", "},{");   // the entries above have no separators
             
             GetPPHandleCallback().onRequestFriendListCompleted(sPayload);
         }

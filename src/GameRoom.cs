@@ -365,7 +365,7 @@ public class GameRoom: BingoMenuBase
 					{
 						StopCoroutine("UpdatePlayerRoom");
 						RoomItemList.Remove( roomView );
-						StartCoroutine( UpdatePlayerRoom() );
+						StartCoroutine("UpdatePlayerRoom");
 					}else{
 						ArrayList jsonList	= jHelper.ToArray("data");
 
@@ -487,7 +487,7 @@ public class GameRoom: BingoMenuBase
 		
 		TimeoutSystem.StopTimeout();
 		StopCoroutine("_FillRooms");
-		StartCoroutine(_FillRooms(sJsonData));
+		StartCoroutine("_FillRooms", sJsonData);
 	}
 	
 	public GameRoomItem CreateRoomView( int iRoomNumber, Defs.ROOM_LEVEL level)
@@ -630,7 +630,7 @@ public class GameRoom: BingoMenuBase
 
 		// update player rooms
 		StopCoroutine("UpdatePlayerRoom");
-		StartCoroutine( UpdatePlayerRoom() );
+		StartCoroutine("UpdatePlayerRoom");
 
 		if(MayCreateEmptyRoom())
 		{
@@ -899,6 +899,7 @@ public class GameRoom: BingoMenuBase
 			Log ("NAO FOI POSSIVEL CRIAR - Level:"+level);
 			return;
 		}
+		CurrentLevel = level;
 
 		RoomHandleCallback connector = GameObject.Find("Connector").GetComponentInChildren<RoomHandleCallback>();
 		if(connector != null) connector.CancelRoomUpdate();

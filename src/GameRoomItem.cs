@@ -121,6 +121,7 @@ public class GameRoomItem : BingoUIBase
 	public void UpdateState()
 	{
 		string aux = string.Empty;
+		StopAllCoroutines();	// the countdown timer runs only while counting down (StartUpdating)
 		if (m_data.roomState == GameRoomItemData.ROOM_STATE.Playing)
         {
 			aux = m_sPlayingStateText.Replace("<balls>", m_iDrawBallIndex.ToString()).Replace("<total>", 75.ToString());

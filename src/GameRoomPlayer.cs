@@ -13,13 +13,10 @@ public class GameRoomPlayer : BingoPlayerBase
 	
 	public void SetActive(bool bActive)
 	{
-		if (m_bActive != bActive)
-        {
-			m_bActive = bActive;
-
-			UtilityScript.SetGameObjectVisible(m_BusyObjects, bActive);
-			UtilityScript.SetGameObjectVisible(m_InactiveObject, !bActive);
-		}
+		// applied every time: spawning or listing the item activates all of its children again
+		m_bActive = bActive;
+		UtilityScript.SetGameObjectVisible(m_BusyObjects, bActive);
+		UtilityScript.SetGameObjectVisible(m_InactiveObject, !bActive);
 	}
 	
 	public override void SetPlayerData(GameRoomPlayerData player, bool bUpdateFields)

@@ -4,6 +4,7 @@ public class Store : TabControllerBase {
     public static Store m_Instance;
 
 	public StoreGoldPack[] m_StoreGoldPack;
+	public StorePowerupBase[] m_StorePowerup;
 
 	protected override void Start()
 	{
@@ -52,6 +53,9 @@ public class Store : TabControllerBase {
                                 m_StoreGoldPack[iSlotId].SlotId = iSlotId;
                                 m_StoreGoldPack[iSlotId].Data = currentObj;
                                 break;
+                            case 2: //Powerup
+                                m_StorePowerup[iSlotId].Data = currentObj;
+                                break;
                         }
                     }
                     else
@@ -74,6 +78,10 @@ public class Store : TabControllerBase {
 		foreach( StoreGoldPack pack in m_StoreGoldPack )
 		{
 			pack.UpdateInfo();
+		}
+		foreach( StorePowerupBase powerup in m_StorePowerup )
+		{
+			powerup.UpdateInfo();
 		}
 	}
 
@@ -103,7 +111,7 @@ public class Store : TabControllerBase {
 		{
 			return null;
 		}
-		StoreGoldPack bestPack = m_StoreGoldPack[0];
+		StoreGoldPack bestPack = m_StoreGoldPack[m_StoreGoldPack.Length - 1];
 		
 		foreach(StoreGoldPack pack in m_StoreGoldPack)
 		{

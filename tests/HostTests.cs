@@ -9,19 +9,19 @@ using Sdk = com.solmevio.lordariobingo.LordaRioFacade;
 
 public class HostTests
 {
-	static void Run(float fSeconds)
+	internal static void Run(float fSeconds)
 	{
 		for (float t = 0f; t < fSeconds; t += 0.02f)
 			Engine.Step(0.02f);
 	}
 
-	static void RunUntilPanel(string sPanel)
+	internal static void RunUntilPanel(string sPanel)
 	{
 		for (float fEnd = Engine.Time + 15f; !Commands.Show().StartsWith("panel: " + sPanel + "\n") && Engine.Time < fEnd; )
 			Run(0.1f);
 	}
 
-	static LordaRioServer.Server StartGame(string sUser)
+	internal static LordaRioServer.Server StartGame(string sUser)
 	{
 		LordaRioServer.Server pServer = new LordaRioServer.Server(0);
 		pServer.Start();

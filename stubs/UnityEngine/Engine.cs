@@ -51,6 +51,10 @@ namespace UnityEngine
 
 		public static IEnumerable<GameObject> Objects { get { return s_Objects.ToArray(); } }
 
+		// the texts GUILayout.Label drew in the last OnGUI pass (the game's debug overlay line)
+		public static IEnumerable<string> GuiLabels { get { return s_lGuiLabels.ToArray(); } }
+		internal static List<string> s_lGuiLabels = new List<string>();
+
 		public static void PressKey(KeyCode key)
 		{
 			s_KeysPressed.Add(key);
@@ -145,6 +149,7 @@ namespace UnityEngine
 				DestroyNow(pDestroy.Item1);
 
 			s_bInGui = true;
+			s_lGuiLabels.Clear();
 			foreach (MonoBehaviour pBehaviour in s_Behaviours.ToArray())
 			{
 				if (pBehaviour.m_bLive && pBehaviour.m_bStarted)
@@ -160,9 +165,9 @@ namespace UnityEngine
 		// destroys every object and clears the clock and all queues (for tests)
 		public static void Reset()
 		{
-			foreach (GameObject pObject in s_Objects.ToArray())
+			for (int i = 0; i < 3 && s_Objects.Count > 0; i++)	// again for what an OnDisable/OnDestroy made on the way (an EZAnimator...)
 			{
-				if (pObject.transform.m_Parent is null)
+				foreach (GameObject pObject in s_Objects.ToArray())
 					DestroyNow(pObject);
 			}
 			s_Objects.Clear();
@@ -384,8 +389,9 @@ namespace UnityEngine
 			}
 			Coroutine pCoroutine = new Coroutine { m_Owner = pOwner, m_sMethod = sMethod };
 			pCoroutine.m_Stack.Push(pRoutine);
-			s_Coroutines.Add(pCoroutine);
-			Advance(pCoroutine);
+			Advance(pCoroutine);	// its first run comes before it counts as running (a StopCoroutine there stops older ones only)
+			if (!pCoroutine.m_bDone)
+				s_Coroutines.Add(pCoroutine);
 			return pCoroutine;
 		}
 

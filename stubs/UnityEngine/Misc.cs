@@ -204,6 +204,7 @@ namespace UnityEngine
 	{
 		public static void Label(string text)
 		{
+			Engine.s_lGuiLabels.Add(text);
 		}
 	}
 
