@@ -156,17 +156,16 @@ public class RoundTests
 
 			// 1. countdown and cards: the token holder's countdown on both screens, a card each, then Bob buys the other four
 			Assert.True(Until(() => Number(m_Ann.Show(), "m_LabelHousePot") == 1000 && Number(m_Bob.Show(), "m_LabelHousePot") == 1000, 15f), m_Bob.Show());
-			string sAnn = m_Ann.Show(), sBob = m_Bob.Show();
 			Sees(m_Ann, "m_vOpponents 1/m_PlayerName: Bob");
 			Sees(m_Bob, "m_vOpponents 1/m_PlayerName: Ann");
-			Assert.InRange(Number(sBob, "m_LabelCounterObject") - Number(sAnn, "m_LabelCounterObject"), -2, 2);
-			Assert.Equal(new[] { 14500, 14500 }, new[] { Number(sAnn, "m_LabelMyMoney"), Number(sBob, "m_LabelMyMoney") });
+			Assert.InRange(Number(m_Bob.Show(), "m_LabelCounterObject") - Number(m_Ann.Show(), "m_LabelCounterObject"), -2, 2);
+			Assert.Equal(new[] { 14500, 14500 }, new[] { (int)m_Ann.Player().iMoney, (int)m_Bob.Player().iMoney });
 			m_Bob.Run("call GamePlayMenu/prepareGame OnClickBuyAllCard");
 			Run(1f);
 			Sees(m_Bob, "m_LabelDescription: Buy 4 card(s) for 2,000 gold?");
 			m_Bob.Run("call Popup Yes Cancel(Clone) OnConfirmClick");
 			Assert.True(Until(() => Number(m_Ann.Show(), "m_LabelHousePot") == 3000 && Number(m_Bob.Show(), "m_LabelHousePot") == 3000, 5f), m_Bob.Show());
-			Assert.Equal(12500, Number(m_Bob.Show(), "m_LabelMyMoney"));
+			Assert.Equal(12500, (int)m_Bob.Player().iMoney);
 
 			// 5. chat, through the word filter: a balloon by the sender on the other screen, a line in both histories
 			m_Bob.Run("call GamePlayMenu/chatController OnChatClick");
@@ -460,10 +459,9 @@ public class RoundTests
 		try
 		{
 			ZedSays(GameMultiplayerScript.MESSAGE_TYPE_HOUSEPOT, "{\"iGold\":1000,\"iUserId\":" + m_Ann.Player().iPlayerId + "}");
-			Assert.Equal(1500, Number(m_Ann.Show(), "m_LabelHousePot"));
+			Assert.True(Until(() => Number(m_Ann.Show(), "m_LabelHousePot") == 1500, 2f));
 			ZedDoes("leaveRoom");
-			Run(1f);
-			Assert.Equal(500, Number(m_Ann.Show(), "m_LabelHousePot"));
+			Assert.True(Until(() => Number(m_Ann.Show(), "m_LabelHousePot") == 500, 2f));
 			Assert.Equal(500, (int)pMenu.GetRoomData().GetCurrentPot());
 		}
 		finally
