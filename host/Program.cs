@@ -395,13 +395,30 @@ public static class Commands
 	// tap <object path>: the pointer taps that control (a room item's button), as EZ GUI's UIManager tells its input delegates
 	static string Tap(string sPath)
 	{
-		GameObject pObject = GameObject.Find(sPath);
+		int iAt = sPath.LastIndexOf('#');	// "path#n": the n-th active object on that path (room items share one)
+		GameObject pObject = GameObject.Find(iAt > 0 ? sPath.Substring(0, iAt) : sPath);
+		if (iAt > 0)
+		{
+			List<GameObject> lSame = new List<GameObject>();
+			foreach (GameObject pAny in Engine.Objects)
+			{
+				if (pAny.active && PathOf(pAny) == sPath.Substring(0, iAt))
+					lSame.Add(pAny);
+			}
+			int iIndex = int.Parse(sPath.Substring(iAt + 1));
+			pObject = iIndex < lSame.Count ? lSame[iIndex] : null;
+		}
 		AutoSpriteControlBase pControl = pObject != null ? pObject.GetComponent<AutoSpriteControlBase>() : null;
 		if (pControl == null)
 			return "tap: no active control at '" + sPath + "'\n";
 		POINTER_INFO ptr = new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP, timeSinceTap = 0.1f };
 		pControl.OnInput(ref ptr);
 		return "";
+	}
+
+	static string PathOf(GameObject pObject)
+	{
+		return pObject.transform.parent == null ? pObject.name : PathOf(pObject.transform.parent.gameObject) + "/" + pObject.name;
 	}
 
 	// the current panel, the open popup and the visible texts and pictures under them
