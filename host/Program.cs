@@ -402,7 +402,7 @@ public static class Commands
 			List<GameObject> lSame = new List<GameObject>();
 			foreach (GameObject pAny in Engine.Objects)
 			{
-				if (pAny.active && PathOf(pAny) == sPath.Substring(0, iAt))
+				if (pAny.active && Path(pAny, null) == sPath.Substring(0, iAt))
 					lSame.Add(pAny);
 			}
 			int iIndex = int.Parse(sPath.Substring(iAt + 1));
@@ -414,11 +414,6 @@ public static class Commands
 		POINTER_INFO ptr = new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP, timeSinceTap = 0.1f };
 		pControl.OnInput(ref ptr);
 		return "";
-	}
-
-	static string PathOf(GameObject pObject)
-	{
-		return pObject.transform.parent == null ? pObject.name : PathOf(pObject.transform.parent.gameObject) + "/" + pObject.name;
 	}
 
 	// the current panel, the open popup and the visible texts and pictures under them

@@ -151,11 +151,7 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 		set
 		{
 			m_sText = value;
-			SpriteText pText = spriteText != null ? spriteText : GetComponentInChildren<SpriteText>();
-			if (pText != null)
-			{
-				pText.Text = value;
-			}
+			SpriteText.ShowOn(this, spriteText, value);
 		}
 	}
 
@@ -190,11 +186,7 @@ public abstract class ControlBase : MonoBehaviour, IUIObject
 		set
 		{
 			m_sText = value;
-			SpriteText pText = spriteText != null ? spriteText : GetComponentInChildren<SpriteText>();
-			if (pText != null)
-			{
-				pText.Text = value;
-			}
+			SpriteText.ShowOn(this, spriteText, value);
 		}
 	}
 }
@@ -268,6 +260,16 @@ public class SpriteText : MonoBehaviour
 	public enum Alignment_Type { Left, Center, Right }
 
 	static readonly Regex s_ColorTag = new Regex(@"\[#[0-9A-Fa-f]{6,8}\]");
+
+	// a control's text goes to its label: the one set, else the first under it
+	internal static void ShowOn(Component pControl, SpriteText pLabel, string sText)
+	{
+		SpriteText pText = pLabel != null ? pLabel : pControl.GetComponentInChildren<SpriteText>();
+		if (pText != null)
+		{
+			pText.Text = sText;
+		}
+	}
 
 	public Color color = Color.white;
 	public float characterSize = 1f;
