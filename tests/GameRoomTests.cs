@@ -3,6 +3,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 using Sdk = com.solmevio.lordariobingo.LordaRioFacade;
@@ -112,6 +114,25 @@ public class GameRoomTests : IDisposable
 		Assert.True(pConnector.m_bRoomUpdate && Rooms.m_bUpdatePlayerRoom);
 		Do("call GUI Camera/Menu System BringIn MainMenu", 2f);
 		Assert.False(pConnector.m_bRoomUpdate || Rooms.m_bUpdatePlayerRoom);
+	}
+
+	// two rooms of one level listed: Carl's (a bare SDK client's) and Ann's; each item holds its own room
+	[Fact]
+	public void RoomList_TwoRoomsOfALevel_EachItemItsOwnRoomAndPlayers_TheSecondJoinsRoomTwo()
+	{
+		Start(10000, true);
+		com.solmevio.lordariobingo.Connection pCarl = new com.solmevio.lordariobingo.Connection(Sdk.Server, e => { });
+		pCarl.Call("login", new JsonObject { ["name"] = "Carl", ["avatarUrl"] = string.Empty });
+		pCarl.Call("createRoom", new JsonObject { ["name"] = "Carl's", ["gameSetId"] = Defs.GAME_SET_NEWBIE });
+		Ann("call GUI Camera/Menu System BringIn Game Room\nwait 4\ncall " + ROOMS + " OnClickNewRoom", "m_LabelDescription: Game starts in\n");
+		string sShow = Do("call GUI Camera/Menu System BringIn Game Room", 8f);
+		Assert.Equal(new[] { 100, 101 }, Rooms.RoomItemList.Select(r => r.m_data.m_iRoomNumberId));
+		Assert.Matches("NEWBIE ROOM 100\n(  [^\n]*\n){0,4}[^\n]*/NameLabel: Carl\n(  [^\n]*\n){0,4}[^\n]*NEWBIE ROOM 101\n(  [^\n]*\n){0,4}[^\n]*/NameLabel: Ann\n", sShow);
+		Assert.Contains("popup: PopupConfirmBuyIn\n", Do("tap " + ROOM_ITEM + "#1", 1f));
+		Do("call PopupConfirmBuyIn OnConfirmClick", 6f);
+		Assert.Equal(101, Sdk.GetCurrentRoomId());
+		Assert.Contains("m_PlayerName: Bob\n", Ann("", "m_PlayerName: Bob\n"));
+		pCarl.Close();
 	}
 
 	[Fact]

@@ -236,6 +236,7 @@ public class RoundTests
 			int iWon = pWinner.Player().m_iBingoWon, iMinutes = pWinner.Player().m_iTimePlayed;
 			pWinner.Run("call GamePlayMenu CallBingo");
 			Assert.True(Until(() => m_Ann.Show().StartsWith("panel: Summary") && m_Bob.Show().StartsWith("panel: Summary"), 20f));
+			Run(0.5f);	// the panels wake a frame after they open
 			string sWinner = "m_GameRoomPlayerSample(Clone)/NameLabel: " + (pWinner == m_Ann ? "Ann" : "Bob");
 			Sees(m_Ann, sWinner);
 			Sees(m_Bob, sWinner);

@@ -560,7 +560,7 @@ namespace UnityEngine
 			{
 				if (pComponent is Transform || pComponent.m_bDestroyed)
 					continue;
-				Component pCopy = (Component)pComponent.CloneFields();
+				Component pCopy = CloneComponent(pComponent);
 				pCopy.m_GameObject = pClone;
 				if (pCopy is MonoBehaviour pBehaviour)
 				{
@@ -578,7 +578,45 @@ namespace UnityEngine
 			return pClone;
 		}
 
-		private static void RemapFields(Object pCopy, Dictionary<Object, Object> pMap)
+		// as Unity: a clone gets the serialized fields; every other field keeps what a new component's initializers give it
+		private static Component CloneComponent(Component pComponent)
+		{
+			Component pCopy = (Component)pComponent.CloneFields();
+			object pFresh = null;
+			for (Type pType = pComponent.GetType(); pType.Assembly != typeof(Object).Assembly; pType = pType.BaseType)
+			{
+				foreach (FieldInfo pField in pType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (IsSerialized(pField))
+						continue;
+					pFresh = pFresh ?? Activator.CreateInstance(pComponent.GetType(), true);
+					pField.SetValue(pCopy, pField.GetValue(pFresh));
+				}
+			}
+			return pCopy;
+		}
+
+		private static bool IsSerialized(FieldInfo pField)
+		{
+			if (pField.IsInitOnly || pField.IsNotSerialized || !(pField.IsPublic || pField.IsDefined(typeof(SerializeField), false)))
+				return false;
+			Type pType = pField.FieldType;
+			if (pType.IsArray && pType.GetArrayRank() == 1)
+				pType = pType.GetElementType();
+			else if (pType.IsGenericType && pType.GetGenericTypeDefinition() == typeof(List<>))
+				pType = pType.GetGenericArguments()[0];
+			return pType.IsPrimitive || pType.IsEnum || pType == typeof(string) || typeof(Object).IsAssignableFrom(pType)
+				|| (pType.IsValueType && pType.Assembly == typeof(Object).Assembly) || IsUserSerializable(pType);
+		}
+
+		// [Serializable] classes and structs of the game or its plug-ins (not the runtime's own, nor delegates)
+		private static bool IsUserSerializable(Type pType)
+		{
+			return pType.IsDefined(typeof(SerializableAttribute), false) && pType.Assembly != typeof(object).Assembly
+				&& !typeof(Delegate).IsAssignableFrom(pType);
+		}
+
+		private static void RemapFields(object pCopy, Dictionary<Object, Object> pMap)
 		{
 			for (Type pType = pCopy.GetType(); pType != null && pType.Assembly != typeof(Object).Assembly; pType = pType.BaseType)
 			{
@@ -592,11 +630,17 @@ namespace UnityEngine
 			}
 		}
 
-		// arrays and lists are copied (each clone gets its own, as Unity's serialization gives it)
+		// arrays, lists and [Serializable] class objects are copied (each clone gets its own, as Unity's serialization gives it)
 		private static object Remap(object pValue, Dictionary<Object, Object> pMap)
 		{
 			if (pValue is Object pObject)
 				return pMap.TryGetValue(pObject, out Object pMapped) ? pMapped : pValue;
+			if (pValue != null && !pValue.GetType().IsValueType && IsUserSerializable(pValue.GetType()))
+			{
+				object pCopy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pValue, null);
+				RemapFields(pCopy, pMap);
+				return pCopy;
+			}
 			if (pValue is Array pArray && pArray.Rank == 1)
 			{
 				Array pCopy = (Array)pArray.Clone();
