@@ -79,8 +79,8 @@ public static class Scenes
 		{ "m_vCategories", Defs.MAX_CATEGORY }, { "BingoTexts", Defs.CARD_DIMENSION }, { "pItemList", 3 }, { "m_StoreGoldPack", 4 },
 	};
 
-	// fields the game fills itself at run time
-	static readonly string[] s_vLeftEmpty = { "m_pWaitingPlayersPopup" };
+	// fields the game fills itself at run time, or the scene below
+	static readonly string[] s_vLeftEmpty = { "m_pWaitingPlayersPopup", "GeneralOptions" };
 
 	static List<GameObject> s_lToActivate = new List<GameObject>();
 	static Dictionary<Type, Component> s_dLinks = new Dictionary<Type, Component>();
@@ -194,6 +194,17 @@ public static class Scenes
 		Fill();
 		GameRoomPlayer pSeat = pRoom.GetComponent<GameRoom>().m_RoomViewsPool.prefab.GetComponent<GameRoomItem>().PlayerSample;
 		pSeat.NameLabel.transform.parent = pSeat.m_PlayerImage.transform.parent = pSeat.m_BusyObjects.transform;	// a seat shows its player when taken
+		// the options' four toggles (on, off) call their handlers, and are the ones the popup lays out
+		PopupOptions pOptions = lPopups[2].GetComponent<PopupOptions>();
+		UIStateToggleBtn[] vToggles = { pOptions.m_OptionMasterSound, pOptions.m_OptionSoundFx, pOptions.m_OptionMusic, pOptions.m_OptionVibration };
+		string[] vHandlers = { "OnMasterSoundChanged", "OnSoundFxChanged", "OnMusicChanged", "OnVibrationChanged" };
+		for (int i = 0; i < vToggles.Length; i++)
+		{
+			vToggles[i].states = new TextureAnim[2];
+			vToggles[i].scriptWithMethodToInvoke = pOptions;
+			vToggles[i].methodToInvoke = vHandlers[i];
+		}
+		typeof(PopupOptions).GetField("GeneralOptions", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pOptions, vToggles);
 		UIListItemContainer pChatLine = lPopups[6].GetComponent<PopupChatRoom>().m_SampleChatItem;
 		pChatLine.spriteText = Make("Text", pChatLine.gameObject, typeof(SpriteText)).GetComponent<SpriteText>();	// a chat line's label
 		Activate(pGui);
@@ -379,14 +390,20 @@ public static class Commands
 				pObject.SendMessage(vWords[iMethod], string.Join(" ", vWords, iMethod + 1, vWords.Length - iMethod - 1));
 			return "";
 		}
-		// a button wired to a script on an inactive object (a closed popup) reaches it as EZ GUI does: by Invoke
-		string sPath = string.Join(" ", vWords, 0, vWords.Length - 1);
+		// a button wired to a script on an inactive object (a closed popup) reaches it as EZ GUI does: by Invoke,
+		// on the component that has the method
+		string sPath = string.Join(" ", vWords, 0, vWords.Length - 1), sMethod = vWords[vWords.Length - 1];
 		foreach (GameObject pObject in Engine.Objects)
 		{
-			if (!pObject.active && (pObject.name == sPath || Path(pObject, null) == sPath) && pObject.GetComponent(typeof(MonoBehaviour)) != null)
+			if (pObject.active || (pObject.name != sPath && Path(pObject, null) != sPath))
+				continue;
+			foreach (MonoBehaviour pScript in pObject.GetComponents<MonoBehaviour>())
 			{
-				((MonoBehaviour)pObject.GetComponent(typeof(MonoBehaviour))).Invoke(vWords[vWords.Length - 1], 0f);
-				return "";
+				if (pScript.GetType().GetMember(sMethod, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Length > 0)
+				{
+					pScript.Invoke(sMethod, 0f);
+					return "";
+				}
 			}
 		}
 		return "call: no active object for '" + string.Join(" ", vWords) + "'\n";

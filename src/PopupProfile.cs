@@ -271,7 +271,7 @@ public class PopupProfile : BingoPopupBase
         int iUserId = jsonHelper.GetInt("userId");
         string sArchievementList = jsonHelper.GetString("achievementList");
 
-        string[] aAchievements = sArchievementList.Split(',');
+        string[] aAchievements = sArchievementList.Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
 
         iAchivements = aAchievements.Length;
         iRanking = iUserPlace;

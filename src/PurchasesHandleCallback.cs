@@ -75,6 +75,7 @@ public class PurchasesHandleCallback : MonoBehaviour
 		if (Player.m_data != null)
 		{
 			Player.m_data.iMoney = jHelper.GetInt("bingoGold");
+			LordaRioFacade.SetUserData(Defs.UCOOKIES_GOLD_PLAYER, Player.m_data.iMoney.ToString());
 		}
 		if (pCallback != null)
 		{

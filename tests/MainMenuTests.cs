@@ -133,6 +133,7 @@ public class MainMenuTests : IDisposable
 		Assert.Contains("popup: PopupProfile\n  m_LabelName: Ann\n  m_LabelPoints: 0\n  m_LabelRanking: 1º\n  m_LabelMoney: 2,500\n  m_LabelTime: 2h 5min\n  m_LabelRounds: 12\n  m_LabelBingo: 3", sShow);
 		sShow = Play("call PopupProfile ClosePanel\ncall MainMenu OnClickProfile");
 		Assert.Contains("m_LabelName: Bob\n  m_LabelPoints: 0\n  m_LabelRanking: 1º\n  m_LabelMoney: 15,000", sShow);
+		Assert.Contains("m_LabelAchievement: 0\n", sShow);	// none yet
 		// the debug menu's fake friends are unknown to the server: the popup's error path leaves zeros
 		Play("call PopupProfile ClosePanel\ngui !\ngui Player\ngui FakeFriend");
 		Run(3f);
@@ -159,14 +160,13 @@ public class MainMenuTests : IDisposable
 		const string OPTIONS = "call GUI Camera/Popups/PopupOptions";
 		Play(OPTIONS + " OpenOptions");
 		Assert.True(pMusic.isPlaying);
-		string sShow = Play(OPTIONS + "/m_OptionMusic SetToggleState 1\n" + OPTIONS + " OnMusicChanged");
+		const string TAP = "tap GUI Camera/Popups/PopupOptions/";	// a tap flips a toggle, round its two states
+		string sShow = Play(TAP + "m_OptionMusic");
 		Assert.False(pMusic.isPlaying);
 		Assert.Contains("m_OptionMusic: state 1", sShow);
-		Play(OPTIONS + "/m_OptionMusic SetToggleState 0\n" + OPTIONS + " OnMusicChanged");
+		Play(TAP + "m_OptionMusic");
 		Assert.True(pMusic.isPlaying);
-		Play(OPTIONS + "/m_OptionMasterSound SetToggleState 1\n" + OPTIONS + " OnMasterSoundChanged\n"
-			+ OPTIONS + "/m_OptionSoundFx SetToggleState 1\n" + OPTIONS + " OnSoundFxChanged\n"
-			+ OPTIONS + "/m_OptionVibration SetToggleState 1\n" + OPTIONS + " OnVibrationChanged");
+		Play(TAP + "m_OptionMasterSound\n" + TAP + "m_OptionSoundFx\n" + TAP + "m_OptionVibration");
 		Assert.False(pMusic.isPlaying);
 		tApp.GetMethod("DoVibration").Invoke(null, null);
 		Assert.Equal(0, Engine.VibrateCount);
@@ -249,7 +249,10 @@ public class MainMenuTests : IDisposable
 	{
 		StartGame("Ann");
 		LogIn();
-		Assert.Contains("MONEY: 25000 ", Play("gui !\ngui Player\ngui +10k Gold"));
+		string sShow = Play("gui !\ngui Player\ngui +10k Gold");
+		Assert.Contains("MONEY: 25000 ", sShow);
+		Assert.Contains("gui: Player >>>\n", sShow);	// the menu's buttons, while it is open
+		Assert.Contains("gui: -10k Gold\n", sShow);
 		Assert.Equal(25000, LordaRioFacade.GetPlayerItemCountById(Defs.VITEM_BINGO_GOLD));
 		Assert.Contains("MONEY: 5000 ", Play("gui -10k Gold\ngui -10k Gold"));
 		Assert.Equal(5000, LordaRioFacade.GetPlayerItemCountById(Defs.VITEM_BINGO_GOLD));

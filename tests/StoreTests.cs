@@ -113,6 +113,11 @@ public class StoreTests : IDisposable
 		Assert.Equal(15000 - 3750, Player.m_data.iMoney);
 		Assert.Equal(1, Owned(123));
 		Assert.Contains("6", LordaRioFacade.GetUnlockedAchievemet().Split(','));
+		// the own profile (the main menu's, closed behind the trophies) shows the gold left
+		Commands.Run("call TrophiesPopupInfo ClosePanel");
+		Commands.Run("call GUI Camera/Menu System/MainMenu OnClickProfile");
+		HostTests.Run(3f);
+		Assert.Contains("m_LabelMoney: 11,250\n", Commands.Show());
 	}
 
 	[Fact]

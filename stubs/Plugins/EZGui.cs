@@ -220,6 +220,20 @@ public class UIStateToggleBtn : AutoSpriteControlBase
 	{
 		m_iStateNum = s;
 	}
+
+	// a tap moves the toggle to its next state (round its states), then calls the method set for it
+	public override void OnInput(ref POINTER_INFO ptr)
+	{
+		if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP)
+		{
+			SetToggleState((m_iStateNum + 1) % Mathf.Max(1, states.Length));
+			if (scriptWithMethodToInvoke != null)
+			{
+				scriptWithMethodToInvoke.Invoke(methodToInvoke, 0f);
+			}
+		}
+		base.OnInput(ref ptr);
+	}
 }
 
 public class UIRadioBtn : AutoSpriteControlBase

@@ -51,7 +51,7 @@ namespace UnityEngine
 
 		public static IEnumerable<GameObject> Objects { get { return s_Objects.ToArray(); } }
 
-		// the texts GUILayout.Label drew in the last OnGUI pass (the game's debug overlay line)
+		// the texts the labels and buttons of GUI and GUILayout drew in the last OnGUI pass (the game's debug overlay and menu)
 		public static IEnumerable<string> GuiLabels { get { return s_lGuiLabels.ToArray(); } }
 		internal static List<string> s_lGuiLabels = new List<string>();
 

@@ -184,15 +184,17 @@ namespace UnityEngine
 		}
 	}
 
-	// nothing is drawn; a button "pressed" with Engine.PressGuiButton answers true once inside OnGUI
+	// nothing is drawn, the texts are recorded; a button "pressed" with Engine.PressGuiButton answers true once inside OnGUI
 	public sealed class GUI
 	{
 		public static void Label(Rect position, string text)
 		{
+			Engine.s_lGuiLabels.Add(text);
 		}
 
 		public static bool Button(Rect position, string text)
 		{
+			Engine.s_lGuiLabels.Add(text);
 			if (!Engine.s_bInGui || Engine.s_sGuiButtonNow == null || Engine.s_sGuiButtonNow != text)
 				return false;
 			Engine.s_sGuiButtonNow = null;

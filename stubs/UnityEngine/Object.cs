@@ -185,6 +185,17 @@ namespace UnityEngine
 			return (T)(object)GetComponent(typeof(T));
 		}
 
+		public T[] GetComponents<T>()
+		{
+			List<T> pFound = new List<T>();
+			foreach (Component pComponent in m_Components)
+			{
+				if (!pComponent.m_bDestroyed && pComponent is T pOfType)
+					pFound.Add(pOfType);
+			}
+			return pFound.ToArray();
+		}
+
 		// self first, then the children depth first; only active objects, as in Unity 3
 		public T GetComponentInChildren<T>()
 		{
