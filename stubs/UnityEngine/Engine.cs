@@ -622,6 +622,8 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo pField in pType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
+					if (!IsSerialized(pField))
+						continue;	// a new component's own value: nothing of the original to remap or copy
 					object pValue = pField.GetValue(pCopy);
 					object pNew = Remap(pValue, pMap);
 					if (!ReferenceEquals(pValue, pNew))
