@@ -184,7 +184,7 @@ public class BingoCardSwitcher : IPlayerCardListener
 	protected void AnimateNumberToMark(PlayerCardNumber number, float fStartDelay)
 	{
 		GameObject targetGo = number.gameObject;
-		if (!ObjectIsAnimating(targetGo)) // Don't animate when already animate
+		if (!ObjectIsAnimating(number)) // Don't animate when already animate
 		{
 			m_CurrentNumber = number;
 

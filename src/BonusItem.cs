@@ -127,7 +127,7 @@ public class BonusItem
     protected virtual void DoPositionAnim( Vector3 vInitPos, Vector3 vFinalPos )
     {
         AnimatePosition.Do( m_AnimObject,
-                            EZAnimation.ANIM_MODE.By,
+                            EZAnimation.ANIM_MODE.FromTo,
                             vInitPos,
                             vFinalPos,
                             new EZAnimation.Interpolator( EZAnimation.cubicInOut ),

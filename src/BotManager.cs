@@ -50,7 +50,7 @@ public class BotManager : BingoGameComponentBase
         GetSelf();
         if (m_pBotList == null)
         {            
-            int iAmount = UnityEngine.Random.Range(BOT_MIN_AMOUNT, BOT_MAX_AMOUNT);
+            int iAmount = UnityEngine.Random.Range(BOT_MIN_AMOUNT, BOT_MAX_AMOUNT + 1);
             m_pBotList = new Bot[iAmount];
             for (int i = 0; i < iAmount; i++)
             {
@@ -267,6 +267,8 @@ public class BotManager : BingoGameComponentBase
     [System.Diagnostics.Conditional("ENABLE_BOTS")]
     public void OnPrepareSummary()
     {        
+        if (!m_bBotsEnabled) return;
+
         StartCoroutine(SendBingoOKMessage());
     }
 

@@ -263,7 +263,8 @@ public class PlayerMessenger : MonoBehaviour
 
     public void Clear()
     {
-        GetChatBalloonPool().DespawnAll();
+        if (m_CurrentBalloon != null)
+            GetChatBalloonPool().Despawn(m_CurrentBalloon.gameObject);
         m_lMessages.Clear();
         m_CurrentBalloon = null;
         m_fInvokedTime = 0;

@@ -1033,6 +1033,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		if (GamePlayMenu.GetInstance().GetRoomData() == null)
 		{
 			Log("@@@@@@@@@@@@@@@@@@@@ GetRoomData instance is null");		
+			return ;
 		}
 		int iPot = 0;
 		int iNumOfUserChecker = 0; 
@@ -1063,7 +1064,7 @@ public class GameMultiplayerScript : MonoBehaviour
 			
 			if (!isUserIncluded)
 			{
-				AddUserBet(Player.m_data.iPlayerId, GamePlayMenu.GetInstance().GetRoomData().iBuyinAmount, false);				
+				AddUserBet(Player.m_data.iPlayerId, GamePlayMenu.GetInstance().playerCardController.GetEnabledCardAmount() * GamePlayMenu.GetInstance().GetRoomData().iBuyinAmount, false);				
 				iPot += GamePlayMenu.GetInstance().playerCardController.GetEnabledCardAmount() * GamePlayMenu.GetInstance().GetRoomData().iBuyinAmount;
 			}
 				
@@ -1075,8 +1076,10 @@ public class GameMultiplayerScript : MonoBehaviour
 				int iIdToFind = m_UserCardChecker[i].UserId; 
 				bool isUserIncluded2 = true;
 				Log("  # Testing Id = " + iIdToFind);
-				for (int j = 0; j < iNumberOfActivePlayers; j++)
+				for (int j = 0; j < 6; j++)
 				{
+					if (GamePlayMenu.GetInstance().GetRoomData().vPlayers[j] == null)
+						continue;
 					int curPlayerId = GamePlayMenu.GetInstance().GetRoomData().vPlayers[j].iPlayerId;
 					Log("      # roomdata.player[" + j + "].Id = " + curPlayerId);
 					if (iIdToFind == curPlayerId)

@@ -35,13 +35,13 @@ public class OpponentsController : BingoGameComponentBase, IPlayerFlowHandler
 
 		
 
-		SetOpponentStatus(0, OpponentsController.OPPONENT_STATUS_READY);
+		m_bOpponentStatus[0] = OpponentsController.OPPONENT_STATUS_READY;
 
 		for (int i = 1; i < 6; i++)
 		{
 			if (m_bOpponentStatus[i] != OpponentsController.OPPONENT_STATUS_READY)
 			{
-				SetOpponentStatus(i, OpponentsController.OPPONENT_STATUS_ENTERING);
+				m_bOpponentStatus[i] = OpponentsController.OPPONENT_STATUS_ENTERING;
 			}
 			SetOpponent(i, null, null);
 		}
@@ -144,6 +144,9 @@ public class OpponentsController : BingoGameComponentBase, IPlayerFlowHandler
 
 	public void OnPlayerCardChanged(MinimizedCardController miniController, int iCardIndex)
 	{
+		if (miniController == null)
+			return;
+
 		miniController.SetCurrentCardIndex(iCardIndex);
 	}
 

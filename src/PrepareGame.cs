@@ -220,6 +220,12 @@ public class PrepareGame : BingoGameComponentBase
         PlayerCardController playerCardController = gamePlayMenu.playerCardController;
         int iInitialCardAmount = playerCardController.GetEnabledCardAmount();
 
+        int iPrice = GetCardsPrice(iAmount);
+        if (!Player.HasMoney(iPrice))
+        {
+            return false;
+        }
+
         for (int i = 0; i < iAmount; i++)
         {
             int index = iInitialCardAmount + i;
@@ -227,12 +233,6 @@ public class PrepareGame : BingoGameComponentBase
             playerCardController.SetCardEnabled(index, true);
 
             gamePlayMenu.opponentsController.m_vOpponents[0].SetCardEnabled(index, true);
-        }
-
-        int iPrice = GetCardsPrice(iAmount);
-        if (!Player.HasMoney(iPrice))
-        {
-            return false;
         }
 
         int iCurrentPot = iPrice + gamePlayMenu.GetRoomData().GetCurrentPot();

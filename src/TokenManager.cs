@@ -196,7 +196,7 @@ class	TokenManager
 			{
 				Log("9");
 				//we have an empty place... so newer ones first...
-				if( TokenLogList[2] > 0)
+				if( TokenLogList[2] > 0 && TokenLogList[2] != GetTokenId())
 				{
 					iGoodNewToken = TokenLogList[2];
 				}

@@ -290,7 +290,7 @@ public class GameRoomTests : IDisposable
 	}
 
 	[Fact]
-	public void TokenManager_NextTokenIsTheFirstOtherPlayer_ByLogTheFirstNotYetToken_ElseTheOldestOfTheLog()
+	public void TokenManager_NextTokenIsTheFirstOtherPlayer_ByLogTheFirstNotYetToken_ElseTheOldestOtherOfTheLog()
 	{
 		Player.m_data = new GameRoomPlayerData { iPlayerId = 7 };
 		TokenManager pTokens = TokenManager.GetSelf();
@@ -306,5 +306,10 @@ public class GameRoomTests : IDisposable
 		TokenManager.SetToken(5);
 		Assert.Equal(9, pTokens.GetAnotherToken(new int[] { 3, 5, 9 }, true));
 		Assert.Equal(new int[] { 3, 5 }, pTokens.PossibleTokenIds);
+		TokenManager.ClearToken();
+		TokenManager.SetToken(3);
+		TokenManager.SetToken(5);
+		TokenManager.SetToken(3);	// two players in turn: the oldest of the log is the holder himself
+		Assert.Equal(5, pTokens.GetAnotherToken(new int[] { 3, 5 }, true));
 	}
 }

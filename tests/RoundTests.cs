@@ -267,8 +267,8 @@ public class RoundTests
 		}
 	}
 
-	// ---- the branches: Ann in her own room holding the token, Zed a bare connection to the same server that
-	// joins, talks and leaves as another player's game would
+	// ---- the branches: Ann in her own room holding the token, Zed (and Yan, Wes) a bare connection to the
+	// same server that joins, talks and leaves as another player's game would
 
 	Connection m_Zed;
 	int m_iZedId;
@@ -284,22 +284,39 @@ public class RoundTests
 		Run(2f);
 		m_Ann.Run("call Game Room OnClickNewRoom");
 		Assert.True(Until(() => m_Ann.Menu().m_bLoadFinished && m_Ann.Menu().m_pGameFlow.GetState().ToString() == "ST_COUNTDOWN", 20f));
-		m_Zed = new Connection(IPAddress.Loopback + ":" + m_Server.Port, e => { lock (m_vZedHeard) m_vZedHeard.Add(e); });
-		m_iZedId = (int)m_Zed.Call("login", new JsonObject { ["name"] = "Zed", ["avatarUrl"] = "" })["id"];
-		ZedDoes("joinRoom", new JsonObject { ["roomId"] = (int)m_Ann.Menu().GetRoomData().m_iRoomNumberId });
+		m_Zed = Joins("Zed", out m_iZedId, e => { lock (m_vZedHeard) m_vZedHeard.Add(e); });
 		return m_Ann.Menu();
+	}
+
+	// another bare connection that logs in and joins Ann's room
+	Connection Joins(string sName, out int iId, Action<JsonObject> pHeard = null)
+	{
+		Connection pOther = new Connection(IPAddress.Loopback + ":" + m_Server.Port, pHeard ?? (e => { }));
+		iId = (int)pOther.Call("login", new JsonObject { ["name"] = sName, ["avatarUrl"] = "" })["id"];
+		Does(pOther, "joinRoom", new JsonObject { ["roomId"] = (int)m_Ann.Menu().GetRoomData().m_iRoomNumberId });
+		return pOther;
 	}
 
 	void ZedSays(int iType, string sData)
 	{
-		Hashtable pMessage = new Hashtable { ["userId"] = m_iZedId, ["type"] = iType, ["data"] = sData };
-		ZedDoes("gameMessage", new JsonObject { ["message"] = MiniJSON.JsonEncode(pMessage) });
+		Says(m_Zed, m_iZedId, iType, sData);
 	}
 
-	// Zed's request; the server has passed on what it makes the others hear before it answers, give it a real moment to arrive
+	void Says(Connection pWho, int iWho, int iType, string sData)
+	{
+		Hashtable pMessage = new Hashtable { ["userId"] = iWho, ["type"] = iType, ["data"] = sData };
+		Does(pWho, "gameMessage", new JsonObject { ["message"] = MiniJSON.JsonEncode(pMessage) });
+	}
+
 	void ZedDoes(string sOp, JsonObject jArgs = null)
 	{
-		m_Zed.Call(sOp, jArgs);
+		Does(m_Zed, sOp, jArgs);
+	}
+
+	// a bare connection's request; the server has passed on what it makes the others hear before it answers, give it a real moment to arrive
+	void Does(Connection pWho, string sOp, JsonObject jArgs = null)
+	{
+		pWho.Call(sOp, jArgs);
 		Thread.Sleep(50);
 		Run(1f);
 	}
@@ -370,6 +387,8 @@ public class RoundTests
 					break;
 				case GameMultiplayerScript.MESSAGE_TYPE_CHAT:
 					ZedSays(iType, "{\"message\":\"hi Ann\"}");
+					Sees(m_Ann, "m_vOpponents 1/ChatBalloonsPool prefab(Clone)/m_LabelContent: hi Ann");
+					Joins("Yan", out _).Close();	// the newcomer's messenger is cleared, Zed's balloon stays
 					Sees(m_Ann, "m_vOpponents 1/ChatBalloonsPool prefab(Clone)/m_LabelContent: hi Ann");
 					break;
 				case GameMultiplayerScript.MESSAGE_TYPE_ARE_YOU_READY:
@@ -454,9 +473,10 @@ public class RoundTests
 	}
 
 	[Fact]
-	public void HousePot_DropsByTheBetsOfAPlayerWhoLeavesBeforeTheStart()
+	public void HousePot_DropsByTheBetsOfAPlayerWhoLeavesBeforeTheStart_AndKeepsThoseOfThePlayersAfterHim()
 	{
 		dynamic pMenu = AnnInHerRoomWithZed();
+		Connection pYan = Joins("Yan", out int iYan), pWes = Joins("Wes", out _);
 		try
 		{
 			ZedSays(GameMultiplayerScript.MESSAGE_TYPE_HOUSEPOT, "{\"iGold\":1000,\"iUserId\":" + m_Ann.Player().iPlayerId + "}");
@@ -464,6 +484,50 @@ public class RoundTests
 			ZedDoes("leaveRoom");
 			Assert.True(Until(() => Number(m_Ann.Show(), "m_LabelHousePot") == 500, 2f));
 			Assert.Equal(500, (int)pMenu.GetRoomData().GetCurrentPot());
+			Says(pYan, iYan, GameMultiplayerScript.MESSAGE_TYPE_HOUSEPOT, "{\"iGold\":1000,\"iUserId\":" + m_Ann.Player().iPlayerId + "}");	// Zed's slot is empty now
+			Assert.Equal(1500, (int)pMenu.GetRoomData().GetCurrentPot());
+		}
+		finally
+		{
+			m_Zed.Close();
+			pYan.Close();
+			pWes.Close();
+			m_Server.Stop();
+		}
+	}
+
+	[Fact]
+	public void PrepareGame_StartCountdown_GivesTheFirstCardOnlyToAPlayerWhoCanPayIt()
+	{
+		dynamic pMenu = AnnInHerRoomWithZed();
+		try
+		{
+			Do(pMenu.playerCardController, "SetCardEnabled", 0, false);
+			m_Ann.Player().iMoney = 100;
+			pMenu.prepareGame.StartCountdown(30);
+			Assert.Equal(0, (int)pMenu.playerCardController.GetEnabledCardAmount());
+			Assert.Equal(100, (int)m_Ann.Player().iMoney);
+		}
+		finally
+		{
+			m_Zed.Close();
+			m_Server.Stop();
+		}
+	}
+
+	[Fact]
+	public void HousePot_HoldsAllTheCardsOfAPlayerWhoGetsTheTokenBackInTheCountdown()
+	{
+		dynamic pMenu = AnnInHerRoomWithZed();
+		try
+		{
+			pMenu.prepareGame.BuyCard(2);
+			ZedSays(GameMultiplayerScript.MESSAGE_TYPE_TOKEN_NOTIFICATION, "{\"tokenList\":[" + m_iZedId + ",-1,-1],\"gameState\":4}");
+			ZedDoes("leaveRoom");	// the token comes back to Ann, with her three cards
+			Connection pYan = Joins("Yan", out int iYan);
+			Says(pYan, iYan, GameMultiplayerScript.MESSAGE_TYPE_HOUSEPOT, "{\"iGold\":1000,\"iUserId\":" + m_Ann.Player().iPlayerId + "}");
+			pYan.Close();
+			Assert.Equal(2500, (int)pMenu.GetRoomData().GetCurrentPot());
 		}
 		finally
 		{
@@ -498,6 +562,12 @@ public class RoundTests
 			Assert.Equal("Correct", pNumber.GetState().ToString());
 			Run(4f);
 			Assert.InRange((int)m_Ann.Player().iMoney - iMoney, 10, 29);
+			dynamic pIcon = pMenu.moneyController.m_MyMoneyIcon.transform, pParent = pIcon.parent;	// the gold flew from the number to the player's money
+			List<float> vLanded = new List<float>();
+			for (int i = 0; i < pParent.childCount; i++)
+				if (pParent.GetChild(i).name == "MoneyIconsPool prefab(Clone)")
+					vLanded.Add(pParent.GetChild(i).localPosition.x);
+			Assert.Equal(new float[] { pIcon.localPosition.x, pIcon.localPosition.x, pIcon.localPosition.x }, vLanded);
 		}
 		finally
 		{
