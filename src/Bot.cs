@@ -160,7 +160,7 @@ public class Bot : GameRoomPlayerData , IBingoCardController
     {
         var gameMode = GamePlayMenu.GetInstance().GetBingoMode();
 
-        if (gameMode == BingoChecker.BINGO_MODE.Sequence && m_vCorrectAmount[iCard] > 5)
+        if (gameMode == BingoChecker.BINGO_MODE.Sequence && m_vCorrectAmount[iCard] >= 5)
         {
             if (BingoChecker.HasBingo(m_vBallGroupData[iCard].m_vBallData,gameMode)!=-1)
             {

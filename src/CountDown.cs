@@ -74,7 +74,7 @@ public class CountDown : BingoRoomMenuBase
 		{
 			AnimateAppear();
 			CounterObject.Text = i.ToString();
-			yield return new WaitForSeconds( m_fSpacing );
+			yield return new WaitForSeconds( m_fDelayTime );
 	
 			AnimateLeave();			
 			yield return new WaitForSeconds( m_fAnimTime );

@@ -664,7 +664,7 @@ public class GamePlayMenu
 	
 	public IEnumerator OnRoomInfoReceived(JsonObjectHelper jHelper) {
 		int iRoomId = jHelper.GetInt("roomId");
-		if(iRoomId < 0) yield return null;
+		if(iRoomId < 0) yield break;
 
 		UserHandleCallback call = GameObject.Find("Connector").GetComponentInChildren<UserHandleCallback>();
 		

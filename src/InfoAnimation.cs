@@ -108,11 +108,11 @@ public class InfoAnimation
 		pText.Text = pConfig.sText;
 		pText.SetCharacterSize(pConfig.fCharSize);
 		
-		AnimatePosition.Do(pText.gameObject, EZAnimation.ANIM_MODE.By, pConfig.pStartPosition, pConfig.pFinalPosition,  EZAnimation.bounceOut, pConfig.fTime, pConfig.fDelay, null, OnCompleted);
+		AnimatePosition.Do(pText.gameObject, EZAnimation.ANIM_MODE.FromTo, pConfig.pStartPosition, pConfig.pFinalPosition,  EZAnimation.bounceOut, pConfig.fTime, pConfig.fDelay, null, OnCompleted);
 		
 		if( pConfig.pColorBegin != pConfig.pColorEnd )
 		{
-			FadeText.Do(pText, EZAnimation.ANIM_MODE.By, pConfig.pColorBegin, pConfig.pColorEnd, EZAnimation.linear, pConfig.fTime, pConfig.fDelay, null, null);	
+			FadeText.Do(pText, EZAnimation.ANIM_MODE.FromTo, pConfig.pColorBegin, pConfig.pColorEnd, EZAnimation.linear, pConfig.fTime, pConfig.fDelay, null, null);	
 		}
 	}
 	
@@ -128,7 +128,7 @@ public class InfoAnimation
 			
 			pColorEnd.a = 0.0f;
 			
-			FadeText.Do(pText, EZAnimation.ANIM_MODE.By, pColorBegin, pColorEnd, EZAnimation.linear, 0.5f, 0.0f, null, null);
+			FadeText.Do(pText, EZAnimation.ANIM_MODE.FromTo, pColorBegin, pColorEnd, EZAnimation.linear, 0.5f, 0.0f, null, null);
 			
 			m_TextsPool.Despawn( pText.gameObject, 0.6f );
 	}

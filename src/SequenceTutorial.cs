@@ -35,6 +35,7 @@ public class SequenceTutorial : MonoBehaviour
 
     public void StartTutorial()
     {
+        StopTutorial();
         ClearSequence();       
         NextSequence();
     }
