@@ -97,7 +97,7 @@ public static class Scenes
 		pInit.splashScreen = Make("SplashScreen", pRoot, typeof(SplashScreen)).GetComponent<SplashScreen>();
 		pInit.m_LabelLoading = Make("Loading Label", null, typeof(SpriteText)).GetComponent<SpriteText>();
 		Fill();
-		pInit.splashScreen.ImagesToShow.states = new TextureAnim[3];	// two images, then the end state
+		pInit.splashScreen.ImagesToShow.states = new TextureAnim[2];	// two images
 		pInit.splashScreen.Interval = 2f;
 		Activate(null);
 		return pInit;

@@ -70,6 +70,6 @@ public class SplashScreen : BingoUIBase
 	
 	private bool IsAtLastImage()
 	{
-		return m_iImageCount >= ImagesToShow.states.Length - 1;
+		return m_iImageCount >= ImagesToShow.states.Length;
 	}
 }
