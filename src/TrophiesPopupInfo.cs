@@ -94,8 +94,9 @@ public class TrophiesPopupInfo : BingoPopupBase
             item.iPrice = iTemp;
             if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
             {
-                item.iPrice = items[iIndex].GetInt("priceValue");
-                item.m_iId = items[iIndex].GetInt("id");
+                JsonObjectHelper pack = items[iIndex] ?? new JsonObjectHelper(string.Empty); // not in the reply: no price, no pack
+                item.iPrice = pack.GetInt("priceValue");
+                item.m_iId = pack.GetInt("id");
             }
             if (m_CategoryToShow[iIndex])
             {

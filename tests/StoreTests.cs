@@ -15,6 +15,7 @@ public class StoreTests : IDisposable
 	{
 		if (m_Server != null)
 			m_Server.Stop();
+		LordaRioFacade.m_sShopJsonData = "null";
 		Engine.Reset();
 	}
 
@@ -113,6 +114,15 @@ public class StoreTests : IDisposable
 		Assert.Equal(15000 - 3750, Player.m_data.iMoney);
 		Assert.Equal(1, Owned(123));
 		Assert.Contains("6", LordaRioFacade.GetUnlockedAchievemet().Split(','));
+		// a shop reply without a category's packs: its popup still sets up its items and text
+		LordaRioFacade.m_sShopJsonData = "{\"data\":[]}";
+		Commands.Run("call TrophiesPopupInfo ClosePanel");
+		HostTests.Run(1f);
+		Commands.Run("call Category 1 OnClick");
+		HostTests.Run(1f);
+		sShow = Commands.Show();
+		Assert.Contains("m_LabelDescription: Collect all KING trophies", sShow);
+		Assert.Contains("Item 0/m_LabelName: King's Crown\n  Items/Item 0/m_LabelPrice: 0\n", sShow);
 		// the own profile (the main menu's, closed behind the trophies) shows the gold left
 		Commands.Run("call TrophiesPopupInfo ClosePanel");
 		Commands.Run("call GUI Camera/Menu System/MainMenu OnClickProfile");
