@@ -360,16 +360,28 @@ public class LordaRioFacade : MonoBehaviour
 
 	public static int GetCurrentRoomId ()
 	{
+		if (m_bEnabled == false)
+		{
+			return -1;
+		}
 		return GetLordaRio().CallStatic<int>("GetCurrentRoomId");
 	}
 	
 	public static void RequestUserCookies(int userId, int[] cookieKeyList)
 	{
+		if (m_bEnabled == false)
+		{
+			return;
+		}
 		GetLordaRio().CallStatic("RequestUserCookies", userId, cookieKeyList);	
 	}
 	
 	public static void RequestUserLeaderboardsInfo(int iUserId, int iGameSetId)
 	{
+		if (m_bEnabled == false)
+		{
+			return;
+		}
 		GetLordaRio().CallStatic("RequestUserLeaderboardsInfo", iUserId, iGameSetId);
 	}
 	
@@ -395,32 +407,56 @@ public class LordaRioFacade : MonoBehaviour
 	
 	public static void SetCurrentGameRoomCookie(int iKey, string sCookieData)
 	{
+		if (m_bEnabled == false)
+		{
+			return;
+		}
 		GetLordaRio().CallStatic("SetCurrentGameRoomCookie", iKey, sCookieData);
 	}	
 	
 	public static void UpdateGameNetStats()
 	{
+		if (m_bEnabled == false)
+		{
+			return;
+		}
 		GetLordaRio().CallStatic("UpdateGameNetStats");	
 	}
 	
 	public static void RequestServerTime()
 	{
+		if (m_bEnabled == false)
+		{
+			return;
+		}
 		GetLordaRio().CallStatic("RequestServerTime");	
 	}
 	
 	public static void Method1()
 	{
+		if (m_bEnabled == false)
+		{
+			return;
+		}
 		GetLordaRio().CallStatic("Method1");
 	}
 
 	public static void Method2()
 	{
+		if (m_bEnabled == false)
+		{
+			return;
+		}
 		GetLordaRio().CallStatic("Method2");	
 	}
 	
 	[System.Diagnostics.Conditional("USE_LORDARIO_SDK")]
 	public static void Method3()
 	{
+		if (m_bEnabled == false)
+		{
+			return;
+		}
 		GetLordaRio().CallStatic("Method3");	
 	}
 	

@@ -179,6 +179,25 @@ public class LordaRioTests : IDisposable
 		Assert.Equal(bFirstTime, MainMenu.m_bShowFirstTimeReward);		// no main menu yet: kept pending for it
 		Assert.Equal(bDaily, MainMenu.m_bShowDailyReward);
 	}
+
+	[Fact]
+	public void DisabledSdk_RoomProfileAndStatsCallsDoNothing()
+	{
+		LordaRioFacade.m_bEnabled = false;
+		try
+		{
+			Assert.Equal(-1, LordaRioFacade.GetCurrentRoomId());
+			RoomCookieManager.Upload();
+			LordaRioFacade.RequestUserCookies(1, new int[] { Defs.UCOOKIES_BINGOS_WON });
+			LordaRioFacade.RequestUserLeaderboardsInfo(1, Defs.GAME_SET_NEWBIE);
+			LordaRioFacade.UpdateGameNetStats();
+			LordaRioFacade.RequestServerTime();
+		}
+		finally
+		{
+			LordaRioFacade.m_bEnabled = true;
+		}
+	}
 }
 
 // Stands on "Connector" beside the game's callbacks and keeps what the SDK sent to the methods the test looks at.
