@@ -96,7 +96,7 @@ public class PopupBigSlotMachine : BingoPopupBase
     }
 	
 	private bool HasEnoughMoney() {
-		return Player.m_data.iMoney > iSlotPriceValue;
+		return Player.m_data.iMoney >= iSlotPriceValue;
 	}
 	
     public void StartPlay()
