@@ -115,7 +115,7 @@ public class Store : TabControllerBase {
 		
 		foreach(StoreGoldPack pack in m_StoreGoldPack)
 		{
-			if(iAmountNeeded < pack.Amount && pack.Amount < bestPack.Amount)
+			if(iAmountNeeded <= pack.Amount && pack.Amount < bestPack.Amount)
 			{
 				bestPack = pack;
 			}

@@ -214,11 +214,11 @@ public class StoreTests : IDisposable
 	[Theory]
 	[InlineData(0, -1)]
 	[InlineData(5000, 10000)]
-	[InlineData(10000, 30000)]
+	[InlineData(10000, 10000)]
 	[InlineData(20000, 30000)]
 	[InlineData(199999, 200000)]
 	[InlineData(500000, 200000)]
-	public void Store_GetCheapestPack_IsTheSmallestPackAboveTheNeed(int iNeeded, int iAmount)
+	public void Store_GetCheapestPack_IsTheSmallestPackThatCoversTheNeed(int iNeeded, int iAmount)
 	{
 		Engine.Reset();
 		Store pStore = new GameObject("Store").AddComponent<Store>();
