@@ -93,6 +93,7 @@ public class PopupProfile : BingoPopupBase
         this.iRounds = iRounds;
         this.iAchivements = iAchivements;
         this.iBingo = iBingo;
+        this.sImage = sImage;
     }
 
     public void SetProfileInfo(string sName, int iPoints, int iRanking, int iMoney,
