@@ -252,6 +252,7 @@ public class SmallSlotMachine : MonoBehaviour
     public void OnWonAnimationFinish(EZAnimation anim)
     {
         this.bWonAnimation = false;
+        Player.m_data.AddSlotMachineWon(1);
         if (bStartAfterAnimation)
         {
             this.StartPlay();
@@ -263,7 +264,6 @@ public class SmallSlotMachine : MonoBehaviour
             {
                 m_pOnFinishWonAnimationDelegate();
             }
-            Player.m_data.AddSlotMachineWon(1);
         }
     }
 
