@@ -22,6 +22,14 @@ public class TempSetProfileImage : MonoBehaviour
 	
 	public void SetProfileImage(string sProfileUrl)
 	{
+		if (www != null)
+		{
+			www.Dispose();
+		}
+		if (bLoaded)
+		{
+			Destroy(renderer.material.mainTexture);
+		}
 		bLoaded = false;
 		www = new WWW(sProfileUrl);
 	}

@@ -54,6 +54,7 @@ public static class UtilityWWW
 				{
 					m_vCache[sUrl] = www.texture;
 				}
+				www.Dispose();
 			}
 			else
 			{

@@ -287,6 +287,7 @@ namespace UnityEngine
 		public bool isDone { get { return true; } }
 		public string error { get; private set; }
 		public Texture2D texture { get { return m_Texture; } }
+		public void Dispose() { }	// nothing native held here
 	}
 
 	// the Java class is the .NET type with the same full name; static methods are called by reflection
