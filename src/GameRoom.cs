@@ -472,11 +472,11 @@ public class GameRoom: BingoMenuBase
 		if (c != null)
 			c.SetControlState (UIButton.CONTROL_STATE.NORMAL);
 
+		OnStopProcessingPlayNow();
 		if(bCreateRoom)
 		{
 			NewRoom(Defs.ROOM_LEVEL.Newbie);
 		}
-		OnStopProcessingPlayNow();
 	}
 	#endregion
 	

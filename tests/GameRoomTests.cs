@@ -189,13 +189,26 @@ public class GameRoomTests : IDisposable
 		Assert.Equal(100, Sdk.GetCurrentRoomId());
 	}
 
-	[Fact]
-	public void ServerThatStopsAnswering_EndsInTheTimeoutPopupThenTheRoomList()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]	// play now finds no room and creates one
+	public void ServerThatStopsAnswering_EndsInTheTimeoutPopupThenTheRoomList(bool bPlayNow)
 	{
 		Start(10000, false);
-		Do("call GUI Camera/Menu System BringIn Game Room", 4f);
-		m_Server.Stop();
-		Do("call " + ROOMS + " OnClickNewRoom", 2f);
+		if (bPlayNow)
+		{
+			Commands.Run("call MainMenu PlayNowButton");
+			for (int i = 0; i < 200 && !Rooms.IsInvoking("ShowLoadScreen"); i++)
+				Engine.Step(0.02f);
+			m_Server.Stop();
+			Run(2f);
+		}
+		else
+		{
+			Do("call GUI Camera/Menu System BringIn Game Room", 4f);
+			m_Server.Stop();
+			Do("call " + ROOMS + " OnClickNewRoom", 2f);
+		}
 		Assert.Contains("This room is full or no longer available.", Ok());
 		Assert.Contains("room list not available", Ok());
 		Run(50f);
