@@ -153,7 +153,7 @@ public class GameRoom: BingoMenuBase
 	
 	public void OnStartProcessingPlayNow()
 	{
-		PNListIndex = 0;
+		PNListIndex = -1;
 		PNJsonList = null;
 
 		CurrentLevel = Defs.ROOM_LEVEL.Newbie;
@@ -275,7 +275,7 @@ public class GameRoom: BingoMenuBase
 		PNListIndex++;
 
 		int iArraySizeToCheck;
-		if (PNJsonList[PNJsonList.Count-1] == null)
+		if (PNJsonList.Count > 0 && PNJsonList[PNJsonList.Count-1] == null)
 			iArraySizeToCheck = PNJsonList.Count-1;
 		else
 			iArraySizeToCheck = PNJsonList.Count;

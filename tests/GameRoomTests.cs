@@ -189,6 +189,23 @@ public class GameRoomTests : IDisposable
 		Assert.Equal(100, Sdk.GetCurrentRoomId());
 	}
 
+	// play now's first list (ahead of the stand-in's own) as a server may send it, no lobby in front: Ann's counting-down room, or no room
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void PlayNow_ListWithoutTheLobby_JoinsItsFirstRoom_NoRoomCreatesOne(bool bAnn)
+	{
+		Start(10000, bAnn);
+		if (bAnn)
+			AnnCreatesRoom();
+		Commands.Run("call MainMenu PlayNowButton");
+		for (int i = 0; i < 100 && !Commands.Show().Contains("Looking for a game"); i++)
+			Engine.Step(0.02f);
+		Rooms.OnRoomListUpdate("{\"data\":[" + (bAnn ? "{\"sfId\":100,\"gameSetId\":1000,\"userCount\":1,\"isLobby\":false}" : "") + "]}");
+		Run(6f);
+		Assert.Equal(100, Sdk.GetCurrentRoomId());
+	}
+
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]	// play now finds no room and creates one
