@@ -559,7 +559,7 @@ public class GameRoom: BingoMenuBase
 				yield break;
 			}
 			
-			int iArraySize = (jsonList[jsonList.Count-1] == null? jsonList.Count-1 : jsonList.Count);
+			int iArraySize = (jsonList.Count > 0 && jsonList[jsonList.Count-1] == null? jsonList.Count-1 : jsonList.Count);
 			
 			for( int i = 0; i < iArraySize; i++ )
 			{

@@ -110,6 +110,12 @@ public class GameRoomTests : IDisposable
 		sShow = Do("call " + ROOMS + " RetrieveBeginner", 3f);
 		Assert.Contains("RoomNameLabel: BEGINNER ROOM \n", sShow);
 		Assert.DoesNotContain("Ann", sShow);
+		Commands.Run("call " + ROOMS + " RetrieveNewbie");	// while it fills in Ann's room, an answer with no rooms at all: the loading ends
+		for (int i = 0; i < 100 && Rooms.RoomItemList.Count == 0; i++)
+			Engine.Step(0.02f);
+		Rooms.FillRooms("{\"data\":[]}");
+		Run(1f);
+		Assert.DoesNotContain("Searching for rooms", Commands.Show());
 		RoomHandleCallback pConnector = GameObject.Find("Connector").GetComponent<RoomHandleCallback>();
 		Assert.True(pConnector.m_bRoomUpdate && Rooms.m_bUpdatePlayerRoom);
 		Do("call GUI Camera/Menu System BringIn MainMenu", 2f);
