@@ -539,7 +539,7 @@ public class GameRoom: BingoMenuBase
 			}
 			
 			yield return null;
-			UpdateRoomInfo( m_RoomViewsPool.ActiveCount - 1, roonInfo );
+			UpdateRoomInfo( RoomItemList.Count - 1, roonInfo );
 		}
 	}
 	
