@@ -153,7 +153,7 @@ public class GameRoom: BingoMenuBase
 	
 	public void OnStartProcessingPlayNow()
 	{
-		PNListIndex = 0;
+		PNListIndex = -1;
 		PNJsonList = null;
 
 		CurrentLevel = Defs.ROOM_LEVEL.Newbie;
@@ -275,7 +275,7 @@ public class GameRoom: BingoMenuBase
 		PNListIndex++;
 
 		int iArraySizeToCheck;
-		if (PNJsonList[PNJsonList.Count-1] == null)
+		if (PNJsonList.Count > 0 && PNJsonList[PNJsonList.Count-1] == null)
 			iArraySizeToCheck = PNJsonList.Count-1;
 		else
 			iArraySizeToCheck = PNJsonList.Count;
@@ -472,11 +472,11 @@ public class GameRoom: BingoMenuBase
 		if (c != null)
 			c.SetControlState (UIButton.CONTROL_STATE.NORMAL);
 
+		OnStopProcessingPlayNow();
 		if(bCreateRoom)
 		{
 			NewRoom(Defs.ROOM_LEVEL.Newbie);
 		}
-		OnStopProcessingPlayNow();
 	}
 	#endregion
 	
@@ -539,7 +539,7 @@ public class GameRoom: BingoMenuBase
 			}
 			
 			yield return null;
-			UpdateRoomInfo( m_RoomViewsPool.ActiveCount - 1, roonInfo );
+			UpdateRoomInfo( RoomItemList.Count - 1, roonInfo );
 		}
 	}
 	
@@ -559,7 +559,7 @@ public class GameRoom: BingoMenuBase
 				yield break;
 			}
 			
-			int iArraySize = (jsonList[jsonList.Count-1] == null? jsonList.Count-1 : jsonList.Count);
+			int iArraySize = (jsonList.Count > 0 && jsonList[jsonList.Count-1] == null? jsonList.Count-1 : jsonList.Count);
 			
 			for( int i = 0; i < iArraySize; i++ )
 			{

@@ -110,6 +110,12 @@ public class GameRoomTests : IDisposable
 		sShow = Do("call " + ROOMS + " RetrieveBeginner", 3f);
 		Assert.Contains("RoomNameLabel: BEGINNER ROOM \n", sShow);
 		Assert.DoesNotContain("Ann", sShow);
+		Commands.Run("call " + ROOMS + " RetrieveNewbie");	// while it fills in Ann's room, an answer with no rooms at all: the loading ends
+		for (int i = 0; i < 100 && Rooms.RoomItemList.Count == 0; i++)
+			Engine.Step(0.02f);
+		Rooms.FillRooms("{\"data\":[]}");
+		Run(1f);
+		Assert.DoesNotContain("Searching for rooms", Commands.Show());
 		RoomHandleCallback pConnector = GameObject.Find("Connector").GetComponent<RoomHandleCallback>();
 		Assert.True(pConnector.m_bRoomUpdate && Rooms.m_bUpdatePlayerRoom);
 		Do("call GUI Camera/Menu System BringIn MainMenu", 2f);
@@ -189,13 +195,43 @@ public class GameRoomTests : IDisposable
 		Assert.Equal(100, Sdk.GetCurrentRoomId());
 	}
 
-	[Fact]
-	public void ServerThatStopsAnswering_EndsInTheTimeoutPopupThenTheRoomList()
+	// play now's first list (ahead of the stand-in's own) as a server may send it, no lobby in front: Ann's counting-down room, or no room
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void PlayNow_ListWithoutTheLobby_JoinsItsFirstRoom_NoRoomCreatesOne(bool bAnn)
+	{
+		Start(10000, bAnn);
+		if (bAnn)
+			AnnCreatesRoom();
+		Commands.Run("call MainMenu PlayNowButton");
+		for (int i = 0; i < 100 && !Commands.Show().Contains("Looking for a game"); i++)
+			Engine.Step(0.02f);
+		Rooms.OnRoomListUpdate("{\"data\":[" + (bAnn ? "{\"sfId\":100,\"gameSetId\":1000,\"userCount\":1,\"isLobby\":false}" : "") + "]}");
+		Run(6f);
+		Assert.Equal(100, Sdk.GetCurrentRoomId());
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]	// play now finds no room and creates one
+	public void ServerThatStopsAnswering_EndsInTheTimeoutPopupThenTheRoomList(bool bPlayNow)
 	{
 		Start(10000, false);
-		Do("call GUI Camera/Menu System BringIn Game Room", 4f);
-		m_Server.Stop();
-		Do("call " + ROOMS + " OnClickNewRoom", 2f);
+		if (bPlayNow)
+		{
+			Commands.Run("call MainMenu PlayNowButton");
+			for (int i = 0; i < 200 && !Rooms.IsInvoking("ShowLoadScreen"); i++)
+				Engine.Step(0.02f);
+			m_Server.Stop();
+			Run(2f);
+		}
+		else
+		{
+			Do("call GUI Camera/Menu System BringIn Game Room", 4f);
+			m_Server.Stop();
+			Do("call " + ROOMS + " OnClickNewRoom", 2f);
+		}
 		Assert.Contains("This room is full or no longer available.", Ok());
 		Assert.Contains("room list not available", Ok());
 		Run(50f);
