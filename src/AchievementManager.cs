@@ -30,12 +30,12 @@ public class AchievementManager
 		int[] iUserItems = null; ;
 		
 		if(m_vCategories == null)
-			m_vCategories = new bool[(int)Defs.MAX_CATEGORY][];// store all items information
+			m_vCategories = new bool[Defs.MAX_CATEGORY][];// store all items information
 		
-		for(int i = 0; i < (int)Defs.MAX_CATEGORY; ++i) // go through all categories
+		for(int i = 0; i < Defs.MAX_CATEGORY; ++i) // go through all categories
 		{	
 			if(m_vCategories[i] == null)
-				m_vCategories[i] = new bool[(int)Defs.CATEGORY_MAX_ITEM]; // store all items per category
+				m_vCategories[i] = new bool[Defs.CATEGORY_MAX_ITEM]; // store all items per category
 
 			// get artifacts count per category
 			switch(i)
@@ -63,7 +63,7 @@ public class AchievementManager
 			}
 		
 			// update all items states
-			for(int n = 0; n < (int)Defs.CATEGORY_MAX_ITEM; ++n)
+			for(int n = 0; n < Defs.CATEGORY_MAX_ITEM; ++n)
 			{
 				m_vCategories[i][n] = (iUserItems == null)? false : iUserItems[n] > 0;
 			}
@@ -82,9 +82,9 @@ public class AchievementManager
 		
 		string str = string.Empty;
 
-			for(int i = 0; i < (int)Defs.MAX_CATEGORY; ++i)
+			for(int i = 0; i < Defs.MAX_CATEGORY; ++i)
 			{	
-				for(int n = 0; n < (int)Defs.CATEGORY_MAX_ITEM; ++n)
+				for(int n = 0; n < Defs.CATEGORY_MAX_ITEM; ++n)
 				{
 					str += "[" + i + "," + n + ": " + ((m_vCategories[i][n])? "true]": "false]  ");
 				}
@@ -183,7 +183,7 @@ public class AchievementManager
 		bool bAllCatTrophys = true; // mark if player owned all see only 1 cat trophys
 	
 		// loop thorug the same category per wonned trophy
-		for(int n = 0; n < (int)Defs.CATEGORY_MAX_ITEM; ++n)
+		for(int n = 0; n < Defs.CATEGORY_MAX_ITEM; ++n)
 		{
 			if(!m_vCategories[iCategoryId][n])
 			{
@@ -195,12 +195,12 @@ public class AchievementManager
 		// if player owned all trophys in the same category than need to check other cats
 		if(bAllCatTrophys)
 		{
-			for(int i = 0; i < (int)Defs.MAX_CATEGORY; ++i)
+			for(int i = 0; i < Defs.MAX_CATEGORY; ++i)
 			{	
 				if(!bHaveAllTrophys)
 					break;
 				
-				for(int n = 0; n < (int)Defs.CATEGORY_MAX_ITEM; ++n)
+				for(int n = 0; n < Defs.CATEGORY_MAX_ITEM; ++n)
 				{
 					if(!m_vCategories[i][n])
 					{
