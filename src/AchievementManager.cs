@@ -96,17 +96,17 @@ public class AchievementManager
     {
         int iWinCount = Player.m_data.m_iSlotMachineWon;
         iWinCount++;
-        if (iWinCount >= 100)
+        if (iWinCount >= Defs.ACHIEVEMENT_AMOUNT_WON_SLOTMACHINE_3)
         {
             LordaRioFacade.AchieveItem((int)Defs.m_eAchievement.il8nSlotMachineMaster);
             return;
         }
-        if (iWinCount >= 50)
+        if (iWinCount >= Defs.ACHIEVEMENT_AMOUNT_WON_SLOTMACHINE_2)
         {
             LordaRioFacade.AchieveItem((int)Defs.m_eAchievement.il8nLuckyGambler);
             return;
         }
-        if (iWinCount >= 10)
+        if (iWinCount >= Defs.ACHIEVEMENT_AMOUNT_WON_SLOTMACHINE_1)
         {
             LordaRioFacade.AchieveItem((int)Defs.m_eAchievement.il8nHighroller);
             return;
@@ -117,22 +117,22 @@ public class AchievementManager
     {
         m_iBingoAmount++;
 
-        if (Player.m_data.m_iBingoWon >= 5)
+        if (Player.m_data.m_iBingoWon >= Defs.ACHIEVEMENT_AMOUNT_WON_BINGO_1)
             LordaRioFacade.AchieveItem((int)Defs.m_eAchievement.il8nBingoProfessional);
 
-        if (Player.m_data.m_iBingoWon >= 10)
+        if (Player.m_data.m_iBingoWon >= Defs.ACHIEVEMENT_AMOUNT_WON_BINGO_3)
             LordaRioFacade.AchieveItem((int)Defs.m_eAchievement.il8nBingoExpert);
 
-        if (Player.m_data.m_iBingoWon >= 30)
+        if (Player.m_data.m_iBingoWon >= Defs.ACHIEVEMENT_AMOUNT_WON_BINGO_4)
             LordaRioFacade.AchieveItem((int)Defs.m_eAchievement.il8nBingomaniac);
 
-        if (Player.m_data.m_iBingoWon >= 50)
+        if (Player.m_data.m_iBingoWon >= Defs.ACHIEVEMENT_AMOUNT_WON_BINGO_5)
             LordaRioFacade.AchieveItem((int)Defs.m_eAchievement.il8nBingoGod);
 
-        if (m_iBingoAmount >= 2)
+        if (m_iBingoAmount >= Defs.ACHIEVEMENT_AMOUNT_WON_BINGO_2)
             LordaRioFacade.AchieveItem((int)Defs.m_eAchievement.il8nLuckySeat);
 
-        if (m_iBingoAmount >= 5)
+        if (m_iBingoAmount >= Defs.ACHIEVEMENT_AMOUNT_WON_BINGO_6)
             LordaRioFacade.AchieveItem((int)Defs.m_eAchievement.il8nUnbeatable);
 
         LordaRioFacade.AchieveItem((int)Defs.m_eAchievement.il8nLuckycharm);
@@ -146,13 +146,13 @@ public class AchievementManager
     public void CheckCommitedPlayerAchievement()
     {
         m_iPlayAmout++;
-        if (m_iPlayAmout >= 10)
+        if (m_iPlayAmout >= Defs.ACHIEVEMENT_AMOUNT_PLAY_1)
             LordaRioFacade.AchieveItem((int)Defs.m_eAchievement.il8n6864la36);
 
-        if (m_iPlayAmout >= 15)
+        if (m_iPlayAmout >= Defs.ACHIEVEMENT_AMOUNT_PLAY_2)
             LordaRioFacade.AchieveItem((int)Defs.m_eAchievement.il8n6862l90b);
 
-        if (m_iPlayAmout >= 20)
+        if (m_iPlayAmout >= Defs.ACHIEVEMENT_AMOUNT_PLAY_3)
             LordaRioFacade.AchieveItem((int)Defs.m_eAchievement.il8n686213e6);
     }
 
@@ -222,15 +222,15 @@ public class AchievementManager
 	
     public void CheckGamePointsAchievement()
     {
-        if (Player.m_data.m_iGamePoints >= 800)
+        if (Player.m_data.m_iGamePoints >= Defs.ACHIEVEMENT_AMOUNT_POINTS_MEDAL_3)
         {
             LordaRioFacade.AchieveItem((int)Defs.m_eAchievement.il8nBingoTitan);
         }
-        else if (Player.m_data.m_iGamePoints >= 500)
+        else if (Player.m_data.m_iGamePoints >= Defs.ACHIEVEMENT_AMOUNT_POINTS_MEDAL_2)
         {
             LordaRioFacade.AchieveItem((int)Defs.m_eAchievement.il8nBingoMiner);
         }
-        else if (Player.m_data.m_iGamePoints > 150)
+        else if (Player.m_data.m_iGamePoints > Defs.ACHIEVEMENT_AMOUNT_POINTS_MEDAL_1)
         {
             LordaRioFacade.AchieveItem((int)Defs.m_eAchievement.il8nBingoStarter);
         }
