@@ -57,7 +57,7 @@ public class BingoPools : IBingoHandler
 		BonusItem.GetMoneyPool().Reset();
 
         if (ImageToDownload.GetLoadingObjPool() != null)
-            ((SpawnPool)ImageToDownload.GetLoadingObjPool()).DespawnAll();
+            ImageToDownload.GetLoadingObjPool().DespawnAll();
         
         ClearTapImages();
     }
