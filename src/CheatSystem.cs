@@ -378,7 +378,7 @@ public class CheatSystem : MonoBehaviour
         }
         if (CheatMenuItem.CreateButton("AllBingoBingo", iPos++, iColumn))
         {
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < Defs.MAX_PLAYER; i++)
             {
                 GameRoomPlayerData data = BingoGameComponentBase.gamePlayMenu.GetRoomData().vPlayers[i];
                 if (data != null)
@@ -390,7 +390,7 @@ public class CheatSystem : MonoBehaviour
         }
         if (CheatMenuItem.CreateButton("AllBingoLine", iPos++, iColumn))
         {
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < Defs.MAX_PLAYER; i++)
             {
                 GameRoomPlayerData data = BingoGameComponentBase.gamePlayMenu.GetRoomData().vPlayers[i];
                 if (data != null)
