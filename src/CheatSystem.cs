@@ -36,7 +36,7 @@ public class CheatSystem : MonoBehaviour
                     new CheatMenuItem("Timeout", 0, new CheatMenuItem.ShowMeDelegate(ShowTimeout_GUI)),
                     new CheatMenuItem("USerHandl", 0, new CheatMenuItem.ShowMeDelegate(ShowUserHandler_GUI)),
                     new CheatMenuItem("Achievement", 0, new CheatMenuItem.ShowMeDelegate(ShowAchievement_GUI)),
-                    new CheatMenuItem("SDK", 0, new CheatMenuItem.ShowMeDelegate(ShowCheatPP_GUI)),
+                    new CheatMenuItem("SDK", 0, new CheatMenuItem.ShowMeDelegate(ShowCheatSdk_GUI)),
             };
         }
         return pCheatItem;
@@ -146,7 +146,7 @@ public class CheatSystem : MonoBehaviour
             sPayload += "]}";
             sPayload = sPayload.Replace("}{", "},{");   // the entries above have no separators
             
-            GetPPHandleCallback().onRequestFriendListCompleted(sPayload);
+            GetLordaRioHandleCallback().onRequestFriendListCompleted(sPayload);
         }
     }
     //RANDOM ROOM FILL//
@@ -406,7 +406,7 @@ public class CheatSystem : MonoBehaviour
         }
     }
 
-    private void ShowCheatPP_GUI(int iColumn)
+    private void ShowCheatSdk_GUI(int iColumn)
     {
         int iPos = 0;
 
@@ -693,19 +693,19 @@ public class CheatSystem : MonoBehaviour
         }
         return pRoomHandleCallback;
     }
-    LordaRioHandleCallback GetPPHandleCallback()
+    LordaRioHandleCallback GetLordaRioHandleCallback()
     {
-        if (pPPHandleCallback == null)
+        if (pLordaRioHandleCallback == null)
         {
-            pPPHandleCallback = GameObject.Find("Connector").GetComponentInChildren<LordaRioHandleCallback>();
+            pLordaRioHandleCallback = GameObject.Find("Connector").GetComponentInChildren<LordaRioHandleCallback>();
         }
-        return pPPHandleCallback;
+        return pLordaRioHandleCallback;
     }
 
     UserHandleCallback pUserHandleCallback;
     GameMultiplayerScript pGameMultiplayerScript;
     RoomHandleCallback pRoomHandleCallback;
-    LordaRioHandleCallback pPPHandleCallback;
+    LordaRioHandleCallback pLordaRioHandleCallback;
 
 }
 
