@@ -46,12 +46,12 @@ public class LordaRioHandleCallback : MonoBehaviour
 	{  
 		if (m_DisplayFPS)
 		{ 
-			int tempVar = 0;
+			int iMoney = 0;
 			if(Player.m_data != null)
 			{
-				tempVar = Player.m_data.iMoney;
+				iMoney = Player.m_data.iMoney;
 			}
-			GUILayout.Label ("                                   " +fps.ToString ("f2")+ "  MONEY: " + tempVar 
+			GUILayout.Label ("                                   " +fps.ToString ("f2")+ "  MONEY: " + iMoney 
 				+" HEAP: "+UnityEngine.Profiler.usedHeapSize);
 		}
 		
