@@ -318,10 +318,10 @@ public class MainMenu : BingoMenuBase
 		
 		//The item must be enabled to get its FriendItem component
 		GameObject frindItemObject = newEntry.gameObject;
-		bool wasEnabledBefore = !frindItemObject.active;
-		if (wasEnabledBefore) frindItemObject.active = true;
+		bool wasDisabledBefore = !frindItemObject.active;
+		if (wasDisabledBefore) frindItemObject.active = true;
 		FriendItem aux = newEntry.GetComponent<FriendItem>();
-		if (wasEnabledBefore) frindItemObject.active = false;
+		if (wasDisabledBefore) frindItemObject.active = false;
 		
 		Friends.Add(aux);
 		
