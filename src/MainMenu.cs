@@ -268,7 +268,7 @@ public class MainMenu : BingoMenuBase
 	//Called EVERY time the friend list is showed, to refresh the data.
 	public void CheckFriendList()
 	{
-		if (Time.realtimeSinceStartup - m_fLastFriendUpdateTime > 10f)
+		if (Time.realtimeSinceStartup - m_fLastFriendUpdateTime > Defs.FRIEND_LIST_UPDATE_INTERVAL)
 		{
 			LordaRioFacade.RequestFriendList();
 		}
@@ -291,7 +291,7 @@ public class MainMenu : BingoMenuBase
         Player.m_Friends.AddAsFriend(friendSelfId);
 		if (Aux != null && friendSelfId > 0)
 		{
-		    int[] cookies = new int[1] { 6 };
+		    int[] cookies = new int[1] { Defs.UCOOKIES_GOLD_PLAYER };
 			LordaRioFacade.RequestUserCookies(friendSelfId, cookies);
 		}
 	}

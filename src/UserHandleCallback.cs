@@ -261,7 +261,7 @@ public class UserHandleCallback : MonoBehaviour
 					
 					int key = currentKeyValuePair.GetInt("key");
 					
-					if ( key == 6 )
+					if ( key == Defs.UCOOKIES_GOLD_PLAYER )
 					{
 						string valueString = currentKeyValuePair.GetString("value");
 						int value = int.Parse(valueString);
