@@ -473,7 +473,7 @@ public class MainMenu : BingoMenuBase
     public void PlayNowButton()
     {
 		guiController.MenuManager.BringIn("Game Room");
-		GameRoom script = GameObject.Find("Game Room").GetComponentInChildren<GameRoom>() as GameRoom;
+		GameRoom script = GameObject.Find("Game Room").GetComponentInChildren<GameRoom>();
 		
 		if (script != null)
 		{
