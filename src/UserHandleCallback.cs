@@ -175,11 +175,11 @@ public class UserHandleCallback : MonoBehaviour
 		}
 	}
 	
-	public void OnPlayerEnterRoom(string iRoomId)
+	public void OnPlayerEnterRoom(string sRoomId)
 	{
 		GamePlayMenu menu = GamePlayMenu.GetInstance();
 		
-		menu.gameRoom.OnPlayerEnterRoom(int.Parse(iRoomId));
+		menu.gameRoom.OnPlayerEnterRoom(int.Parse(sRoomId));
 		
 	}
 
