@@ -35,7 +35,7 @@ public class PopupConfirm : BingoPopupBase
     /// <summary>
     /// Set the popup description text.
     /// </summary>
-    public void GetPopupDescription(string text)
+    public void SetPopupDescription(string text)
     {
         DescriptionLabel.Text = text;
     }
