@@ -173,18 +173,18 @@ public class SmallSlotMachine : MonoBehaviour
     {
         int iID = -1;
         int iCol = -1;
-        int iPriority = -1;
+        int iItemID = -1;
 
         foreach (SlotMachineItemBehaviour pItem in this.pItemList)
         {
-            iPriority = pItem.GetRealCurrentSlotItemID();
+            iItemID = pItem.GetRealCurrentSlotItemID();
 
             if (iID < 0)
             {
-                iID = iPriority;
+                iID = iItemID;
                 iCol = pItem.iItemPackColumn;
             }
-            else if (iID != iPriority)
+            else if (iID != iItemID)
             {
                 return false;
             }
