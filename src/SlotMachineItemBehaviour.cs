@@ -10,7 +10,7 @@ public class SlotMachineItemBehaviour : MonoBehaviour
     private const float SPEED_LOOP_FINISH = 0.002f;
     private const float fDeltaTimeMultiplayer = 90.0f;
 
-    private static float iStableTimeDiff = -1;
+    private static float fStableTimeDiff = -1;
 
     public int iItemPackColumn = 0; //from 0 to 5
     public int iItemDebugID;
@@ -40,7 +40,7 @@ public class SlotMachineItemBehaviour : MonoBehaviour
     /// <returns></returns>
     private float TransformVelocity(float fVel) 
     {
-        float fResult = fVel * iStableTimeDiff;
+        float fResult = fVel * fStableTimeDiff;
         return fResult > SPEED_LOOP ? SPEED_LOOP : fResult;
     }
 	
@@ -220,7 +220,7 @@ public class SlotMachineItemBehaviour : MonoBehaviour
     {
         if (this.bStarted) return;
 
-        iStableTimeDiff = Time.deltaTime * fDeltaTimeMultiplayer;
+        fStableTimeDiff = Time.deltaTime * fDeltaTimeMultiplayer;
         this.iWillWinID = iWillWinID;
         this.SetState(SlotMachineState_e.STATE_INIT);
         iItemWillStopInID = -1;
