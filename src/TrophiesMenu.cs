@@ -71,26 +71,26 @@ public class TrophiesMenu : BingoMenuBase
     public void UpdateInfoByCategory(int iCategory)
     {
         bool[] vbValues = new bool[4];
-        int[] Ids = new int[4];
+        int[] vItemCounts = new int[4];
         switch (iCategory)
         {
             case 0:
-                Ids = LordaRioFacade.GetPlayerItemCountById(new int[] { 100, 101, 102, 103 });
+                vItemCounts = LordaRioFacade.GetPlayerItemCountById(new int[] { 100, 101, 102, 103 });
                 break;
             case 1:
-                Ids = LordaRioFacade.GetPlayerItemCountById(new int[] { 110, 111, 112, 113 });
+                vItemCounts = LordaRioFacade.GetPlayerItemCountById(new int[] { 110, 111, 112, 113 });
                 break;
             case 2:
-                Ids = LordaRioFacade.GetPlayerItemCountById(new int[] { 120, 121, 122, 123 });
+                vItemCounts = LordaRioFacade.GetPlayerItemCountById(new int[] { 120, 121, 122, 123 });
                 break;
             case 3:
-                Ids = LordaRioFacade.GetPlayerItemCountById(new int[] { 130, 131, 132, 133 });
+                vItemCounts = LordaRioFacade.GetPlayerItemCountById(new int[] { 130, 131, 132, 133 });
                 break;
             case 4:
-                Ids = LordaRioFacade.GetPlayerItemCountById(new int[] { 140, 141, 142, 143 });
+                vItemCounts = LordaRioFacade.GetPlayerItemCountById(new int[] { 140, 141, 142, 143 });
                 break;
             case 5:
-                Ids = LordaRioFacade.GetPlayerItemCountById(new int[] { 150, 151, 152, 153 });
+                vItemCounts = LordaRioFacade.GetPlayerItemCountById(new int[] { 150, 151, 152, 153 });
                 break;
             default:
                 break;
@@ -98,7 +98,7 @@ public class TrophiesMenu : BingoMenuBase
 
         for (int i = 0; i < 4; i++)
         {
-            vbValues[i] = Ids[i] > 0;
+            vbValues[i] = vItemCounts[i] > 0;
         }
 
         m_vCategories[iCategory].SetCategory(vbValues);
