@@ -70,8 +70,8 @@ public class TrophiesMenu : BingoMenuBase
 
     public void UpdateInfoByCategory(int iCategory)
     {
-        bool[] vbValues = new bool[4];
-        int[] vItemCounts = new int[4];
+        bool[] vbValues = new bool[Defs.CATEGORY_MAX_ITEM];
+        int[] vItemCounts = new int[Defs.CATEGORY_MAX_ITEM];
         switch (iCategory)
         {
             case 0:
@@ -96,7 +96,7 @@ public class TrophiesMenu : BingoMenuBase
                 break;
         }
 
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < Defs.CATEGORY_MAX_ITEM; i++)
         {
             vbValues[i] = vItemCounts[i] > 0;
         }
@@ -123,7 +123,7 @@ public class TrophiesMenu : BingoMenuBase
             }
             else
             {
-                for (int i = 0; i < 6; i++)
+                for (int i = 0; i < Defs.MAX_CATEGORY; i++)
                 {
                     for (int j = 0; j < 3; j++)
                     {
@@ -136,7 +136,7 @@ public class TrophiesMenu : BingoMenuBase
         {
             m_bIsSelfPlayer = false;
 
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < Defs.MAX_CATEGORY; i++)
             {
                 for (int j = 0; j < 3; j++)
                 {
