@@ -166,9 +166,9 @@ public class TrophiesPopupInfo : BingoPopupBase
 
     public void OnTrophieAcquired(int categoryId, int trophieId)
     {
-        LordaRioFacade.AchieveItem(3);
+        LordaRioFacade.AchieveItem(Defs.ACHIEVEMENT_FIRST_TROPHIE);
         bool bIsSuper = true;
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < Defs.CATEGORY_MAX_ITEM; i++)
         {
             if (!m_CategoryToShow[i])
             {
@@ -181,27 +181,27 @@ public class TrophiesPopupInfo : BingoPopupBase
             int iDefId = -1;
             if (categoryId == 0)
             {
-                iDefId = 4;
+                iDefId = Defs.ACHIEVEMENT_JOKER_MASTER;
             }
             else if (categoryId == 1)
             {
-                iDefId = 5;
+                iDefId = Defs.ACHIEVEMENT_KING_MASTER;
             }
             else if (categoryId == 2)
             {
-                iDefId = 6;
+                iDefId = Defs.ACHIEVEMENT_PRINCESS_MASTER;
             }
             else if (categoryId == 3)
             {
-                iDefId = 7;
+                iDefId = Defs.ACHIEVEMENT_WARRIOR_MASTER;
             }
             else if (categoryId == 4)
             {
-                iDefId = 8;
+                iDefId = Defs.ACHIEVEMENT_WITCH_MASTER;
             }
             else if (categoryId == 5)
             {
-                iDefId = 9;
+                iDefId = Defs.ACHIEVEMENT_WIZARD_MASTER;
             }
             LordaRioFacade.AchieveItem(iDefId);
         }
