@@ -268,7 +268,7 @@ public class MainMenu : BingoMenuBase
 	//Called EVERY time the friend list is showed, to refresh the data.
 	public void CheckFriendList()
 	{
-		if (Time.realtimeSinceStartup - m_fLastFriendUpdateTime > 10f)
+		if (Time.realtimeSinceStartup - m_fLastFriendUpdateTime > Defs.FRIEND_LIST_UPDATE_INTERVAL)
 		{
 			LordaRioFacade.RequestFriendList();
 		}
@@ -291,7 +291,7 @@ public class MainMenu : BingoMenuBase
         Player.m_Friends.AddAsFriend(friendSelfId);
 		if (Aux != null && friendSelfId > 0)
 		{
-		    int[] cookies = new int[1] { 6 };
+		    int[] cookies = new int[1] { Defs.UCOOKIES_GOLD_PLAYER };
 			LordaRioFacade.RequestUserCookies(friendSelfId, cookies);
 		}
 	}
@@ -318,10 +318,10 @@ public class MainMenu : BingoMenuBase
 		
 		//The item must be enabled to get its FriendItem component
 		GameObject frindItemObject = newEntry.gameObject;
-		bool wasEnabledBefore = !frindItemObject.active;
-		if (wasEnabledBefore) frindItemObject.active = true;
+		bool wasDisabledBefore = !frindItemObject.active;
+		if (wasDisabledBefore) frindItemObject.active = true;
 		FriendItem aux = newEntry.GetComponent<FriendItem>();
-		if (wasEnabledBefore) frindItemObject.active = false;
+		if (wasDisabledBefore) frindItemObject.active = false;
 		
 		Friends.Add(aux);
 		
@@ -473,7 +473,7 @@ public class MainMenu : BingoMenuBase
     public void PlayNowButton()
     {
 		guiController.MenuManager.BringIn("Game Room");
-		GameRoom script = GameObject.Find("Game Room").GetComponentInChildren<GameRoom>() as GameRoom;
+		GameRoom script = GameObject.Find("Game Room").GetComponentInChildren<GameRoom>();
 		
 		if (script != null)
 		{

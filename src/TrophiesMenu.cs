@@ -70,35 +70,35 @@ public class TrophiesMenu : BingoMenuBase
 
     public void UpdateInfoByCategory(int iCategory)
     {
-        bool[] vbValues = new bool[4];
-        int[] Ids = new int[4];
+        bool[] vbValues = new bool[Defs.CATEGORY_MAX_ITEM];
+        int[] vItemCounts = new int[Defs.CATEGORY_MAX_ITEM];
         switch (iCategory)
         {
             case 0:
-                Ids = LordaRioFacade.GetPlayerItemCountById(new int[] { 100, 101, 102, 103 });
+                vItemCounts = LordaRioFacade.GetPlayerItemCountById(new int[] { 100, 101, 102, 103 });
                 break;
             case 1:
-                Ids = LordaRioFacade.GetPlayerItemCountById(new int[] { 110, 111, 112, 113 });
+                vItemCounts = LordaRioFacade.GetPlayerItemCountById(new int[] { 110, 111, 112, 113 });
                 break;
             case 2:
-                Ids = LordaRioFacade.GetPlayerItemCountById(new int[] { 120, 121, 122, 123 });
+                vItemCounts = LordaRioFacade.GetPlayerItemCountById(new int[] { 120, 121, 122, 123 });
                 break;
             case 3:
-                Ids = LordaRioFacade.GetPlayerItemCountById(new int[] { 130, 131, 132, 133 });
+                vItemCounts = LordaRioFacade.GetPlayerItemCountById(new int[] { 130, 131, 132, 133 });
                 break;
             case 4:
-                Ids = LordaRioFacade.GetPlayerItemCountById(new int[] { 140, 141, 142, 143 });
+                vItemCounts = LordaRioFacade.GetPlayerItemCountById(new int[] { 140, 141, 142, 143 });
                 break;
             case 5:
-                Ids = LordaRioFacade.GetPlayerItemCountById(new int[] { 150, 151, 152, 153 });
+                vItemCounts = LordaRioFacade.GetPlayerItemCountById(new int[] { 150, 151, 152, 153 });
                 break;
             default:
                 break;
         }
 
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < Defs.CATEGORY_MAX_ITEM; i++)
         {
-            vbValues[i] = Ids[i] > 0;
+            vbValues[i] = vItemCounts[i] > 0;
         }
 
         m_vCategories[iCategory].SetCategory(vbValues);
@@ -123,7 +123,7 @@ public class TrophiesMenu : BingoMenuBase
             }
             else
             {
-                for (int i = 0; i < 6; i++)
+                for (int i = 0; i < Defs.MAX_CATEGORY; i++)
                 {
                     for (int j = 0; j < 3; j++)
                     {
@@ -136,7 +136,7 @@ public class TrophiesMenu : BingoMenuBase
         {
             m_bIsSelfPlayer = false;
 
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < Defs.MAX_CATEGORY; i++)
             {
                 for (int j = 0; j < 3; j++)
                 {

@@ -175,11 +175,11 @@ public class UserHandleCallback : MonoBehaviour
 		}
 	}
 	
-	public void OnPlayerEnterRoom(string iRoomId)
+	public void OnPlayerEnterRoom(string sRoomId)
 	{
 		GamePlayMenu menu = GamePlayMenu.GetInstance();
 		
-		menu.gameRoom.OnPlayerEnterRoom(int.Parse(iRoomId));
+		menu.gameRoom.OnPlayerEnterRoom(int.Parse(sRoomId));
 		
 	}
 
@@ -261,7 +261,7 @@ public class UserHandleCallback : MonoBehaviour
 					
 					int key = currentKeyValuePair.GetInt("key");
 					
-					if ( key == 6 )
+					if ( key == Defs.UCOOKIES_GOLD_PLAYER )
 					{
 						string valueString = currentKeyValuePair.GetString("value");
 						int value = int.Parse(valueString);
