@@ -138,7 +138,7 @@ public class GameMultiplayerScript : MonoBehaviour
 	}
 
 	bool CreateButton(int iCount, string sText){
-		return GUI.Button(new Rect(GetPosY(iCount), 60, 200,40), sText);
+		return GUI.Button(new Rect(GetPosX(iCount), 60, 200,40), sText);
 	}
 
 	public void OnConfirmExit()
@@ -155,7 +155,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		TimeoutSystem.StopTimeout();
 	}
 
-	int GetPosY(int iCount){
+	int GetPosX(int iCount){
 		int p = 200;
 		return iCount*p + 50;
 	}
@@ -620,9 +620,9 @@ public class GameMultiplayerScript : MonoBehaviour
 			
 			TimeoutSystem.StopTimeout();	
 			int[] ballList = new int[75];
-			ArrayList avFriends = jDataHelper.ToArray("list");
-			for (int i = 0; i < avFriends.Count; i++ )
-				ballList[i] = int.Parse(avFriends[i].ToString());	
+			ArrayList avBalls = jDataHelper.ToArray("list");
+			for (int i = 0; i < avBalls.Count; i++ )
+				ballList[i] = int.Parse(avBalls[i].ToString());	
 			m_GamePlayMenu.OnBallListReceived(ballList);
 			OnFinishSyncronization();
 		}
