@@ -42,9 +42,9 @@ class BotSpawner
     public static Bot SpawnBot(int iBotIndex)
     {
        Bot oBotObj = new Bot();
-       int iBetId = Random.Range(0,1000);
-       int iCardIndex = Random.Range(0,1006);
-       oBotObj.SetProps(iBetId, iCardIndex, BotSpawner.GetImage(Random.Range(0,10)), BotSpawner.GetName(Random.Range(0,10)));
+       int iPlayerId = Random.Range(0,1000);
+       int iSfId = Random.Range(0,1006);
+       oBotObj.SetProps(iPlayerId, iSfId, BotSpawner.GetImage(Random.Range(0,10)), BotSpawner.GetName(Random.Range(0,10)));
        return oBotObj;
     }
 
