@@ -282,11 +282,11 @@ public class BotManager : BingoGameComponentBase
             StartCoroutine(pBot.CheckNumberDrawn(iNumber));
         }
 
-        iTEMP++;
+        m_iDrawnBallCount++;
         Log("On Draw Ball");
     }
 
-    protected int iTEMP = 0;
+    protected int m_iDrawnBallCount = 0;
     /// <summary>    	
 	/// Notify that one game client has connected. The method that read the Event "onUserJoinRoom"
 	/// </summary>
