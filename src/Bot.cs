@@ -72,9 +72,9 @@ public class Bot : GameRoomPlayerData , IBingoCardController
 	public void SendMessage(string messageData, int iType)
     {
         Hashtable messageHT = new Hashtable();
-        messageHT[(object)"userId"] = iPlayerId;
-        messageHT[(object)"type"] = iType;
-        messageHT[(object)"data"] = messageData;
+        messageHT["userId"] = iPlayerId;
+        messageHT["type"] = iType;
+        messageHT["data"] = messageData;
 
         string jsonMessage = MiniJSON.JsonEncode(messageHT);
         GetUserHandle().OnGameMessageReceived(jsonMessage);
