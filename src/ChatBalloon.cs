@@ -31,10 +31,10 @@ public class ChatBalloon : MonoBehaviour
         if (m_vAdditionalSize == Vector2.zero)
         {
             m_vAdditionalSize = new Vector2(
-                ((m_ImageBackground.sizePerTexel.x * (float)m_ImageBackground.topLeftBorder.x) +
-                    (m_ImageBackground.sizePerTexel.x * (float)m_ImageBackground.bottomRightBorder.x)),
-                 ((m_ImageBackground.sizePerTexel.y * (float)m_ImageBackground.topLeftBorder.y) +
-                    (m_ImageBackground.sizePerTexel.y * (float)m_ImageBackground.bottomRightBorder.y)));
+                ((m_ImageBackground.sizePerTexel.x * m_ImageBackground.topLeftBorder.x) +
+                    (m_ImageBackground.sizePerTexel.x * m_ImageBackground.bottomRightBorder.x)),
+                 ((m_ImageBackground.sizePerTexel.y * m_ImageBackground.topLeftBorder.y) +
+                    (m_ImageBackground.sizePerTexel.y * m_ImageBackground.bottomRightBorder.y)));
 
             m_vAdditionalSize.x *= 0.5f;
             m_vAdditionalSize.y *= 0.75f;
@@ -107,7 +107,7 @@ public class ChatBalloon : MonoBehaviour
     protected void CalcSize()
     {
         // Get the text size and sum the additional size.
-        Vector2 vSize = (Vector2)m_LabelContent.GetSize();
+        Vector2 vSize = m_LabelContent.GetSize();
 
         Vector2 vNewSize = vSize + m_vAdditionalSize;
         // Crop the size to avoid too short balloons
