@@ -814,8 +814,7 @@ public class GameMultiplayerScript : MonoBehaviour
 			if (oc.m_vOpponents[i] == null
 			    || oc.m_vOpponents[i].m_PlayerData == null)
 			    continue;			
-			string sTemp = sSecond;			
-			sSecond = sTemp + "[" + i + ":" + oc.m_vOpponents[i].m_PlayerData.iPlayerId + "," + oc.m_vOpponents[i].m_PlayerData.sName + "]  ";
+			sSecond += "[" + i + ":" + oc.m_vOpponents[i].m_PlayerData.iPlayerId + "," + oc.m_vOpponents[i].m_PlayerData.sName + "]  ";
 			
 			if (UserHadChecked(oc.m_vOpponents[i].m_PlayerData.iPlayerId) == false)
 			{
@@ -1003,8 +1002,7 @@ public class GameMultiplayerScript : MonoBehaviour
 			    && m_GamePlayMenu.GetRoomData().vPlayers[i].iPlayerId != Player.m_data.iPlayerId)
 			{				
 				arAllPlayersIDs[iID] = m_GamePlayMenu.GetRoomData().vPlayers[i].iPlayerId;
-				string sTemp = ss;
-				ss = sTemp + "[" + arAllPlayersIDs[iID] + "]  ";
+				ss += "[" + arAllPlayersIDs[iID] + "]  ";
 				iID ++;
 			}
 		}
@@ -1116,8 +1114,7 @@ public class GameMultiplayerScript : MonoBehaviour
 			    && m_GamePlayMenu.GetRoomData().vPlayers[i].iPlayerId != Player.m_data.iPlayerId)
 			{		
 				arAllPlayersIDs[iID] = m_GamePlayMenu.GetRoomData().vPlayers[i].iPlayerId;
-				string sTemp = ss;
-				ss = sTemp + "[" + arAllPlayersIDs[iID] + "]  ";
+				ss += "[" + arAllPlayersIDs[iID] + "]  ";
 				iID ++;
 			}
 		}
