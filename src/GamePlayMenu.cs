@@ -362,7 +362,7 @@ public class GamePlayMenu
 		Log("GamePlayMenu:OnConfirmExit");
 		if(GamePlayMenu.GetInstance().m_pGameFlow.GetState() == StateFlow_e.ST_WAITING_SERVER)
 		{
-			int temp = Player.m_data.RestorePendingMoney ();
+			Player.m_data.RestorePendingMoney ();
 		}
 		AchievementManager.GetSelf().OnLostBingo();
 		LordaRioFacade.LeaveRoom();
