@@ -169,7 +169,7 @@ public class BingoGameUtility
 			return;
 		}
 
-		string text = UtilityScript.CurrencyFormat(iMoneyDifValue).ToString();		
+		string text = UtilityScript.CurrencyFormat(iMoneyDifValue);		
 		
 		Vector3 prefPos = textReference.transform.localPosition;
 		prefPos.z = prefPos.z - 0.4f;
