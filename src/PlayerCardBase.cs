@@ -188,8 +188,7 @@ public class PlayerCardBase : BingoGameComponentBase, IBingoCard {
     }
 
     public static Vector3 GetViewPosition(int row, int col) {
-        Vector3 v3 = new Vector3((col - 2) * m_vViewDistance.x, (row - 2) * -m_vViewDistance.y);
-        return v3;
+        return new Vector3((col - 2) * m_vViewDistance.x, (row - 2) * -m_vViewDistance.y);
     }
 
     public static Vector3 GetViewPosition(Point point) {
