@@ -400,7 +400,7 @@ public class GamePlayMenu
 		m_pBingoCardSwitcher.StartCheckCard();
 		if(Player.m_data.Token)
 		{
-			RoomCookieManager.SetCookie(4, GetCurrentBall().ToString(), true);
+			RoomCookieManager.SetCookie(Defs.GAME_ROOM_GAME_BALL_INDEX, GetCurrentBall().ToString(), true);
 			MultiplayerScript.SendCurrentBallMessage();
 		}
 	}
