@@ -271,7 +271,7 @@ public class GamePlayMenu
 			MultiplayerScript.ResetUserCardChecker();
 			m_pGameFlow.SetState(StateFlow_e.ST_COUNTDOWN);
 			MultiplayerScript.SendTokenNotificationMessage();
-			MultiplayerScript.SendTimeRemainingMessage(-2);			
+			MultiplayerScript.SendTimeRemainingMessage(GameMultiplayerScript.COUNTDOWN_SET_EVERYBODY);			
 		}
 		
 		yield return null;
@@ -440,7 +440,7 @@ public class GamePlayMenu
 		{
 			prepareGame.SetRemainingTime(15);
 			MultiplayerScript.SendTokenNotificationMessage();
-			MultiplayerScript.SendTimeRemainingMessage(-2);
+			MultiplayerScript.SendTimeRemainingMessage(GameMultiplayerScript.COUNTDOWN_SET_EVERYBODY);
 		}
 		m_pQuitStayPopup = null;
 		PopupController.CloseAllPopups();
@@ -452,7 +452,7 @@ public class GamePlayMenu
 		{
 			prepareGame.SetRemainingTime(30);
 			MultiplayerScript.SendTokenNotificationMessage();
-			MultiplayerScript.SendTimeRemainingMessage(-2);
+			MultiplayerScript.SendTimeRemainingMessage(GameMultiplayerScript.COUNTDOWN_SET_EVERYBODY);
 		}
 		m_pQuitStayPopup = null;
 		PopupController.CloseAllPopups();
@@ -477,7 +477,7 @@ public class GamePlayMenu
 		else
 		{
 			prepareGame.SetRemainingTime(30);
-			MultiplayerScript.SendTimeRemainingMessage(-2);
+			MultiplayerScript.SendTimeRemainingMessage(GameMultiplayerScript.COUNTDOWN_SET_EVERYBODY);
 		}
 	}
 	

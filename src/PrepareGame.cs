@@ -157,7 +157,7 @@ public class PrepareGame : BingoGameComponentBase
             m_LabelCounterObject.Text = string.Format("{0:00}", m_iRemainingTime);
 
             if (Player.m_data.Token && (m_iRemainingTime % 3) == 0)
-                gamePlayMenu.MultiplayerScript.SendTimeRemainingMessage(-1);
+                gamePlayMenu.MultiplayerScript.SendTimeRemainingMessage(GameMultiplayerScript.COUNTDOWN_CHECK_EVERYBODY);
 
             --m_iRemainingTime;
             yield return new WaitForSeconds(1.0f);
