@@ -48,7 +48,7 @@ public class CountDown : BingoRoomMenuBase
 	protected override void AfterEnable(UIPanelBase panel, EZTransition trans)
 	{
 		base.AfterEnable(panel, trans);
-		StartCoroutine( StartCountDown( 30 ) );
+		StartCoroutine( StartCountDown( Defs.COUNT_DOWN_TIME ) );
 	}
 
 	protected void UpdateInfo()

@@ -434,9 +434,9 @@ public class GameMultiplayerScript : MonoBehaviour
 		if (iRemaining < 0)
 			return ;
 		if (iUserId == COUNTDOWN_NEW_TIME
-		    && iRemaining < 15)
+		    && iRemaining < Defs.MIN_TIME_TO_USER_BUY)
 		{
-			iRemaining = 15;			
+			iRemaining = Defs.MIN_TIME_TO_USER_BUY;			
 			iUserId = COUNTDOWN_SET_EVERYBODY;
 		}
 		hashtable["timeRemaining"] = iRemaining;			
@@ -1142,7 +1142,7 @@ public class GameMultiplayerScript : MonoBehaviour
 	{
 		if (Player.m_data.Token
 		    && m_GamePlayMenu.m_pGameFlow.GetState() == StateFlow_e.ST_WAITING_RESOURCES
-		    && m_GamePlayMenu.prepareGame.GetRemainingTime() < 15)
+		    && m_GamePlayMenu.prepareGame.GetRemainingTime() < Defs.MIN_TIME_TO_USER_BUY)
 		{
 						
 			SendTokenNotificationMessage ();

@@ -267,7 +267,7 @@ public class GamePlayMenu
 		}
 		else
 		{
-			prepareGame.SetRemainingTime(30);
+			prepareGame.SetRemainingTime(Defs.COUNT_DOWN_TIME);
 			MultiplayerScript.ResetUserCardChecker();
 			m_pGameFlow.SetState(StateFlow_e.ST_COUNTDOWN);
 			MultiplayerScript.SendTokenNotificationMessage();
@@ -432,13 +432,13 @@ public class GamePlayMenu
 		if ( prepareGame.GetRemainingTime() <= 0 )
 			ResetTimer();
 		else 
-			prepareGame.SetRemainingTime(30);
+			prepareGame.SetRemainingTime(Defs.COUNT_DOWN_TIME);
 	}
 	
 	public void ResetTimerWithMinTime() {
 		if(Player.m_data.Token)
 		{
-			prepareGame.SetRemainingTime(15);
+			prepareGame.SetRemainingTime(Defs.MIN_TIME_TO_USER_BUY);
 			MultiplayerScript.SendTokenNotificationMessage();
 			MultiplayerScript.SendTimeRemainingMessage(GameMultiplayerScript.COUNTDOWN_SET_EVERYBODY);
 		}
@@ -450,7 +450,7 @@ public class GamePlayMenu
 		CancelInvoke("ResetTimer");
 		if(Player.m_data.Token)
 		{
-			prepareGame.SetRemainingTime(30);
+			prepareGame.SetRemainingTime(Defs.COUNT_DOWN_TIME);
 			MultiplayerScript.SendTokenNotificationMessage();
 			MultiplayerScript.SendTimeRemainingMessage(GameMultiplayerScript.COUNTDOWN_SET_EVERYBODY);
 		}
@@ -476,7 +476,7 @@ public class GamePlayMenu
 			MultiplayerScript.SendRequestTimeRemainingMessage();
 		else
 		{
-			prepareGame.SetRemainingTime(30);
+			prepareGame.SetRemainingTime(Defs.COUNT_DOWN_TIME);
 			MultiplayerScript.SendTimeRemainingMessage(GameMultiplayerScript.COUNTDOWN_SET_EVERYBODY);
 		}
 	}
@@ -685,7 +685,7 @@ public class GamePlayMenu
 			MultiplayerScript.CheckToken();
 			if(Player.m_data.Token)
 			{
-				StartCountDown(30);
+				StartCountDown(Defs.COUNT_DOWN_TIME);
 			}
 		}
 	}

@@ -156,7 +156,7 @@ public class PrepareGame : BingoGameComponentBase
         {
             m_LabelCounterObject.Text = string.Format("{0:00}", m_iRemainingTime);
 
-            if (Player.m_data.Token && (m_iRemainingTime % 3) == 0)
+            if (Player.m_data.Token && (m_iRemainingTime % Defs.TIME_TO_UPDATE_COWNTDOWN) == 0)
                 gamePlayMenu.MultiplayerScript.SendTimeRemainingMessage(GameMultiplayerScript.COUNTDOWN_CHECK_EVERYBODY);
 
             --m_iRemainingTime;
