@@ -619,7 +619,7 @@ public class GameMultiplayerScript : MonoBehaviour
 			}
 			
 			TimeoutSystem.StopTimeout();	
-			int[] ballList = new int[75];
+			int[] ballList = new int[Defs.MAX_DRAWN_BALLS];
 			ArrayList avBalls = jDataHelper.ToArray("list");
 			for (int i = 0; i < avBalls.Count; i++ )
 				ballList[i] = int.Parse(avBalls[i].ToString());	
@@ -880,12 +880,12 @@ public class GameMultiplayerScript : MonoBehaviour
 	public static int[] GetRandomizedBallList()
 	{
 		ArrayList avBallList = new ArrayList();
-		int[] avRandomBallList = new int[75];
+		int[] avRandomBallList = new int[Defs.MAX_DRAWN_BALLS];
 		
-		for (int i = 0; i < 75; i ++)
+		for (int i = 0; i < Defs.MAX_DRAWN_BALLS; i ++)
 			avBallList.Add( (i+1) );
 		
-		for (int i = 0; i < 75; i ++)
+		for (int i = 0; i < Defs.MAX_DRAWN_BALLS; i ++)
 		{
 			int iRandomNumber = Random.Range(0, avBallList.Count);
 			avRandomBallList[i] = (int)avBallList[iRandomNumber];
