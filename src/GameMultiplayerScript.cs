@@ -1184,10 +1184,10 @@ public class GameMultiplayerScript : MonoBehaviour
 
 	public void SendPotBonus()
 	{
-		if (GamePlayMenu.GetInstance().GetRoomData().GetActivePlayerAmount() <= 3)
+		if (GamePlayMenu.GetInstance().GetRoomData().GetActivePlayerAmount() <= Defs.POT_BONUS_MINIMUM_USERS)
 		{
 			int iRefund = GamePlayMenu.GetInstance().GetRoomData().GetCurrentPot();
-			iRefund = (int)(iRefund * 0.25f);
+			iRefund = (int)(iRefund * Defs.POT_BONUS_FACTOR);
 			OnHousePotChange(iRefund);
 		}
 	}
