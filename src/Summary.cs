@@ -289,7 +289,7 @@ public class Summary : BingoMenuBase
         {
             return false;
         }
-        if (m_lPlayerData.Count >= 3)
+        if (m_lPlayerData.Count >= Defs.MAX_WINNERS)
         {
             return false;
         }
