@@ -29,12 +29,12 @@ public class GameMultiplayerScript : MonoBehaviour
 
 	public int[] m_iUserChecker = { -1, -1, -1, -1, -1, -1 };
 
-	public UserCardInfo[] m_UserCardChecker = new UserCardInfo[6];
+	public UserCardInfo[] m_UserCardChecker = new UserCardInfo[Defs.MAX_PLAYER];
 	protected string m_sUserCardJsonString = string.Empty;
 
 	public void ResetUserCardChecker()
 	{
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < Defs.MAX_PLAYER; i++)
 		{			
 			m_UserCardChecker[i].Reset();
 		}
@@ -48,7 +48,7 @@ public class GameMultiplayerScript : MonoBehaviour
 
 	public int GetUserCardInfoIndex(int iUserId)
 	{
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < Defs.MAX_PLAYER; i++)
 		{
 			if (m_UserCardChecker[i].UserId == iUserId)
 			{
@@ -57,7 +57,7 @@ public class GameMultiplayerScript : MonoBehaviour
 			}
 
 		}
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < Defs.MAX_PLAYER; i++)
 		{
 			if (m_UserCardChecker[i].UserId == -1)
 			{
@@ -86,7 +86,7 @@ public class GameMultiplayerScript : MonoBehaviour
 	public string UserInfoToJson()
 	{
 		Hashtable hashtable = new Hashtable();
-		for(int i = 0; i < 6 ; i ++)
+		for(int i = 0; i < Defs.MAX_PLAYER ; i ++)
 		{
 			hashtable[i.ToString()] = m_UserCardChecker[i].ToJson();
 		}
@@ -99,7 +99,7 @@ public class GameMultiplayerScript : MonoBehaviour
 	{
 		m_sUserCardJsonString = json;
 		JsonObjectHelper jHelper = new JsonObjectHelper(json);
-		for (int i = 0; i < 6; i ++)
+		for (int i = 0; i < Defs.MAX_PLAYER; i ++)
 		{
 			JsonObjectHelper j2 = new JsonObjectHelper(jHelper.GetString(i.ToString()));
 			m_UserCardChecker[i].UserId = j2.GetInt("userId");
@@ -228,7 +228,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		int iCount = 0;
 		if (m_UserCardChecker[GetUserCardInfoIndex(Player.m_data.iPlayerId)].Bet > 0)
 			iCount ++;
-		for(int i = 1; i < 6 ; i ++)
+		for(int i = 1; i < Defs.MAX_PLAYER ; i ++)
 		{
 			s += "["+i+":";
 
@@ -758,7 +758,7 @@ public class GameMultiplayerScript : MonoBehaviour
 
 	bool UserHadChecked(int iUserId)
 	{
-		for (int i = 0; i < 6; i ++)
+		for (int i = 0; i < Defs.MAX_PLAYER; i ++)
 		{
 			if (m_iUserChecker[i] == iUserId)
 			{				
@@ -772,7 +772,7 @@ public class GameMultiplayerScript : MonoBehaviour
 	{
 		if (UserHadChecked(iUserId))
 			return ;
-		for (int i = 0; i < 6; i ++)
+		for (int i = 0; i < Defs.MAX_PLAYER; i ++)
 		{
 			if (m_iUserChecker[i] == -1)
 			{
@@ -782,7 +782,7 @@ public class GameMultiplayerScript : MonoBehaviour
 			}
 		}
 		string p = string.Empty;
-		for (int i = 0; i < 6 ; i ++)
+		for (int i = 0; i < Defs.MAX_PLAYER ; i ++)
 		{			
 			p += "["+i+":" + m_iUserChecker[i] + "]  ";
 		}
@@ -791,7 +791,7 @@ public class GameMultiplayerScript : MonoBehaviour
 
 	void ClearChecker()
 	{
-		for (int i = 0; i < 6; i ++)
+		for (int i = 0; i < Defs.MAX_PLAYER; i ++)
 		{			
 			m_iUserChecker[i] = -1;
 		}
@@ -804,12 +804,12 @@ public class GameMultiplayerScript : MonoBehaviour
 		string sSecond = string.Empty;
 		Log ("AMOUNT: " + iMax);
 		string ss = string.Empty;
-		for (int i = 0; i < 6 ; i ++)
+		for (int i = 0; i < Defs.MAX_PLAYER ; i ++)
 		{			
 			ss += "["+i+":" + m_iUserChecker[i] + "]  ";
 		}
 		Log("m_iUserChecker:  " + ss);
-		for (int i = 0; i < 6 ; i ++)
+		for (int i = 0; i < Defs.MAX_PLAYER ; i ++)
 		{
 			if (oc.m_vOpponents[i] == null
 			    || oc.m_vOpponents[i].m_PlayerData == null)
@@ -928,7 +928,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		iID ++;
 		
 		//Then the opponents
-		for (int i = 0; i < 6 ; i ++)
+		for (int i = 0; i < Defs.MAX_PLAYER ; i ++)
 		{			
 			if (m_GamePlayMenu.GetRoomData().vPlayers[i] != null
 			    && m_GamePlayMenu.GetRoomData().vPlayers[i].iPlayerId != Player.m_data.iPlayerId)
@@ -996,7 +996,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		arAllPlayersIDs[iID] = Player.m_data.iPlayerId;
 		iID ++;
 
-		for (int i = 1; i < 6 ; i ++)
+		for (int i = 1; i < Defs.MAX_PLAYER ; i ++)
 		{			
 			if (m_GamePlayMenu.GetRoomData().vPlayers[i] != null
 			    && m_GamePlayMenu.GetRoomData().vPlayers[i].iPlayerId != Player.m_data.iPlayerId)
@@ -1035,7 +1035,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		}
 		int iPot = 0;
 		int iNumOfUserChecker = 0; 
-		for (int i = 0; i < 6; i ++)
+		for (int i = 0; i < Defs.MAX_PLAYER; i ++)
 		{
 			if (m_UserCardChecker[i].UserId> 0)
 			{
@@ -1052,7 +1052,7 @@ public class GameMultiplayerScript : MonoBehaviour
 			Log("Something is wrogn [iNumberOfActivePlayers:" + iNumberOfActivePlayers + "]");
 			//If the user checker doesnt have the current player, 
 			bool isUserIncluded = false;
-			for (int i = 0; i < 6 ; i ++)
+			for (int i = 0; i < Defs.MAX_PLAYER ; i ++)
 			{	
 				if (m_UserCardChecker[i].UserId == Player.m_data.iPlayerId)
 				{
@@ -1067,14 +1067,14 @@ public class GameMultiplayerScript : MonoBehaviour
 			}
 				
 			//Update the bet-checker cleaning players who left
-			for (int i = 0; i < 6 ; i ++)
+			for (int i = 0; i < Defs.MAX_PLAYER ; i ++)
 			{
 				if (m_UserCardChecker[i].UserId == -1)
 					continue;
 				int iIdToFind = m_UserCardChecker[i].UserId; 
 				bool isUserIncluded2 = true;
 				Log("  # Testing Id = " + iIdToFind);
-				for (int j = 0; j < 6; j++)
+				for (int j = 0; j < Defs.MAX_PLAYER; j++)
 				{
 					if (GamePlayMenu.GetInstance().GetRoomData().vPlayers[j] == null)
 						continue;
@@ -1108,7 +1108,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		int iID = 0;
 		arAllPlayersIDs[iID] = Player.m_data.iPlayerId;
 		iID ++;
-		for (int i = 1; i < 6 ; i ++)
+		for (int i = 1; i < Defs.MAX_PLAYER ; i ++)
 		{			
 			if (m_GamePlayMenu.GetRoomData().vPlayers[i] != null
 			    && m_GamePlayMenu.GetRoomData().vPlayers[i].iPlayerId != Player.m_data.iPlayerId)
