@@ -100,7 +100,7 @@ public class BingoGameUtility
 	static public int GetPlayerViewIndexByPlayerId(int iPlayerID)
 	{
 		MinimizedCardController cardCtrl = null;
-		for (var i = 0; i < 6; ++i)
+		for (var i = 0; i < Defs.MAX_PLAYER; ++i)
 		{
 			cardCtrl = GamePlayMenu.GetInstance().opponentsController.m_vOpponents[i];
 			if (cardCtrl != null && cardCtrl.m_PlayerData != null && iPlayerID == cardCtrl.m_PlayerData.iPlayerId)
@@ -144,7 +144,7 @@ public class BingoGameUtility
 
 	static public Vector3 GetPlayerPosition(int iSlot, Vector3 vDistance)
 	{
-		return GetPlayerPosition(iSlot, vDistance, Vector3.zero, 6);
+		return GetPlayerPosition(iSlot, vDistance, Vector3.zero, Defs.MAX_PLAYER);
 	}
 
 	static public void DoAnimateText(FormatedSpriteText text, float fValue, float fDuration, EZAnimation.CompletionDelegate endCallback)

@@ -13,7 +13,7 @@ public class ChatController : BingoGameComponentBase, IPlayerFlowHandler
     public PopupChatRoom popupChatRoom;
 
     // One messenger for each player in the screen
-    protected PlayerMessenger[] m_vPlayerMessenger = new PlayerMessenger[6];
+    protected PlayerMessenger[] m_vPlayerMessenger = new PlayerMessenger[Defs.MAX_PLAYER];
 
     protected void Start()
     {
@@ -67,7 +67,7 @@ public class ChatController : BingoGameComponentBase, IPlayerFlowHandler
 
     public void SetPlayerMessenger(int iIndex, GameRoomPlayerData player)
     {
-        if (iIndex < 0 || iIndex >= 6)
+        if (iIndex < 0 || iIndex >= Defs.MAX_PLAYER)
             return;
 
         PlayerMessenger messenger = m_vPlayerMessenger[iIndex];

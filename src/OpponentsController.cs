@@ -7,10 +7,10 @@ public class OpponentsController : BingoGameComponentBase, IPlayerFlowHandler
 	public const int OPPONENT_STATUS_ENTERING 	= 0;
 	public const int OPPONENT_STATUS_READY		= 1;
 
-	public MinimizedCardController[] m_vOpponents = new MinimizedCardController[6];
+	public MinimizedCardController[] m_vOpponents = new MinimizedCardController[Defs.MAX_PLAYER];
 
 	[HideInInspector]
-	public int[] m_bOpponentStatus = new int[6];
+	public int[] m_bOpponentStatus = new int[Defs.MAX_PLAYER];
 
 	
 	
@@ -22,7 +22,7 @@ public class OpponentsController : BingoGameComponentBase, IPlayerFlowHandler
 	protected void Start()
 	{	
 		int numInRow = 3;
-		for (int i = 0; i < 6; ++i)
+		for (int i = 0; i < Defs.MAX_PLAYER; ++i)
 		{
             Vector3 pos = new Vector3((i < numInRow) ? -0.75f : 0.75f, 1.6f + (i % 3) * (-1.1f), 0);
 		    m_vOpponents[i].transform.localPosition = pos;
@@ -37,7 +37,7 @@ public class OpponentsController : BingoGameComponentBase, IPlayerFlowHandler
 
 		m_bOpponentStatus[0] = OpponentsController.OPPONENT_STATUS_READY;
 
-		for (int i = 1; i < 6; i++)
+		for (int i = 1; i < Defs.MAX_PLAYER; i++)
 		{
 			if (m_bOpponentStatus[i] != OpponentsController.OPPONENT_STATUS_READY)
 			{
@@ -59,7 +59,7 @@ public class OpponentsController : BingoGameComponentBase, IPlayerFlowHandler
 
 	public IEnumerator CreateViews()
 	{
-		for (int i=0; i < 6; i++)
+		for (int i=0; i < Defs.MAX_PLAYER; i++)
 		{
 			m_vOpponents[i].m_MinimizedCard.CreateViews();
 			yield return null;
@@ -71,7 +71,7 @@ public class OpponentsController : BingoGameComponentBase, IPlayerFlowHandler
 		int iOthersCount = 1;
 		string sBuff = string.Empty;
 		
-		for (int x = 0; x < 6; x++)
+		for (int x = 0; x < Defs.MAX_PLAYER; x++)
 		{
 			yield return null;
 			GameRoomPlayerData player = roomData.vPlayers[x];
@@ -95,7 +95,7 @@ public class OpponentsController : BingoGameComponentBase, IPlayerFlowHandler
 
 	public void SetOpponent(int iIndex, GameRoomPlayerData player, IBingoCardController cardController)
 	{
-		if (iIndex < 0 || iIndex >= 6)
+		if (iIndex < 0 || iIndex >= Defs.MAX_PLAYER)
 			return;
 
 		MinimizedCardController opponentCard = m_vOpponents[iIndex];
@@ -195,7 +195,7 @@ public class OpponentsController : BingoGameComponentBase, IPlayerFlowHandler
 
 		string sOut = string.Empty;
 
-		for (int i = 1; i < 6; ++i)
+		for (int i = 1; i < Defs.MAX_PLAYER; ++i)
 		{
 			if (m_vOpponents[i] == null || m_vOpponents[i].m_PlayerData == null)
 			{
@@ -218,7 +218,7 @@ public class OpponentsController : BingoGameComponentBase, IPlayerFlowHandler
 	{
 		string temp = string.Empty;
 		int iOpponentAmount = 0;
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < Defs.MAX_PLAYER; i++)
 		{
 			temp += ("[" + i);
 			if (m_vOpponents[i] == null || m_vOpponents[i].m_PlayerData == null)
@@ -237,7 +237,7 @@ public class OpponentsController : BingoGameComponentBase, IPlayerFlowHandler
 
 	public void ClearStatus()
 	{
-		for (int i = 1; i < 6; i++)
+		for (int i = 1; i < Defs.MAX_PLAYER; i++)
 		{
 			if (m_vOpponents[i] == null || m_vOpponents[i].m_PlayerData == null)
 			{
@@ -250,7 +250,7 @@ public class OpponentsController : BingoGameComponentBase, IPlayerFlowHandler
 	public void SetOpponentStatus(int iPlayerID, int iStatus)
 	{
 		
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < Defs.MAX_PLAYER; i++)
 		{
 			if (m_vOpponents[i] != null && m_vOpponents[i].m_PlayerData != null && m_vOpponents[i].m_PlayerData.iPlayerId == iPlayerID)
 			{
@@ -344,7 +344,7 @@ public class OpponentsController : BingoGameComponentBase, IPlayerFlowHandler
 
 	public void UpdateAllCards()
 	{
-		for (int x = 0; x < 6; ++x)
+		for (int x = 0; x < Defs.MAX_PLAYER; ++x)
 		{
 			m_vOpponents[x].SetCurrentCardIndex(0, false, true);
 		}
