@@ -10,13 +10,13 @@ public class Bot : GameRoomPlayerData , IBingoCardController
 
     public int m_iCardAmount = 0;
     
-    protected bool[] m_vEnabledCards = new bool[5];
+    protected bool[] m_vEnabledCards = new bool[Defs.MAX_CARDS];
 
-    protected BallGroupData[] m_vBallGroupData = new BallGroupData[5];
+    protected BallGroupData[] m_vBallGroupData = new BallGroupData[Defs.MAX_CARDS];
 
     protected static BallGroupData m_DefaultBalls;
 
-    protected int[] m_vCorrectAmount = new int[5];
+    protected int[] m_vCorrectAmount = new int[Defs.MAX_CARDS];
 
     protected static float m_fWaitTime;
     
@@ -131,7 +131,7 @@ public class Bot : GameRoomPlayerData , IBingoCardController
             yield return new WaitForSeconds(500 * 1f / 1000);
         }
 
-        for (int i = 0; i < 5; i++)//check all card.. waiting
+        for (int i = 0; i < Defs.MAX_CARDS; i++)//check all card.. waiting
         {
             if (IsCardEnabled(i))
             {

@@ -239,7 +239,7 @@ public class BotManager : BingoGameComponentBase
         {
             Hashtable pHash = new Hashtable();
             string sDebug = "null";
-            for (int iCard = 0; iCard < 5; iCard++)
+            for (int iCard = 0; iCard < Defs.MAX_CARDS; iCard++)
             {
                 sDebug = "null";
                 BallGroupData pBalls = null;

@@ -836,7 +836,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		if (card == null)			
 			return ;
 		
-		for (int cardIndex = 0; cardIndex < 5; cardIndex ++)
+		for (int cardIndex = 0; cardIndex < Defs.MAX_CARDS; cardIndex ++)
 		{			
 			string s = jDataHelper.GetString("card"+cardIndex);
 			if (s == null || s == "null")
@@ -861,7 +861,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		Hashtable hashTable = new Hashtable(); 
 		int iMyIndex = 0;//Always use the first card
 		MinimizedCardController card = GamePlayMenu.GetInstance().opponentsController.m_vOpponents[iMyIndex];		
-		for (int i = 0; i < 5; i ++)
+		for (int i = 0; i < Defs.MAX_CARDS; i ++)
 		{
 			string s = "null";
 			if (card != null 
