@@ -11,7 +11,7 @@ public class MinimizedCardController : MonoBehaviour, IBingoCardController
 	protected int m_iCurrentIndex;
 	public int iCurrentIndex { get { return m_iCurrentIndex; }}
 	
-	public BallGroupData[] m_vBallGroupData = new BallGroupData[5];
+	public BallGroupData[] m_vBallGroupData = new BallGroupData[Defs.MAX_CARDS];
 	protected BallGroupData m_CurrentBallGroup;
 
 	public GameRoomPlayerData m_PlayerData;
@@ -32,7 +32,7 @@ public class MinimizedCardController : MonoBehaviour, IBingoCardController
 	protected void Start()
 	{
 		m_MinimizedCard.CreateViews();
-		m_vEnabledCards = new bool[5];
+		m_vEnabledCards = new bool[Defs.MAX_CARDS];
 	}
 
 	public void OnClick()
@@ -53,8 +53,8 @@ public class MinimizedCardController : MonoBehaviour, IBingoCardController
 
 			m_PlayerData = player;
 			m_iCurrentIndex = 0;
-			m_vEnabledCards = new bool[5];
-			for (int i = 0; i < 5; i++)
+			m_vEnabledCards = new bool[Defs.MAX_CARDS];
+			for (int i = 0; i < Defs.MAX_CARDS; i++)
 			{
 				SetCardEnabled(i, false);
 			}
@@ -180,7 +180,7 @@ public class MinimizedCardController : MonoBehaviour, IBingoCardController
 	#region IBingoCardController implementation
     public BallGroupData GetBallGroupData(int iIndex)
     {
-    	if (iIndex < 0 || iIndex >= 5)
+    	if (iIndex < 0 || iIndex >= Defs.MAX_CARDS)
     		return null;
 
     	return m_vBallGroupData[iIndex];
@@ -204,7 +204,7 @@ public class MinimizedCardController : MonoBehaviour, IBingoCardController
 
 	public bool HasActiveCard()
 	{
-		for (int i=0; i < 5; i++)
+		for (int i=0; i < Defs.MAX_CARDS; i++)
 		{
 			if (IsCardEnabled(i)) 
 				return true;

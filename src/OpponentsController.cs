@@ -102,7 +102,7 @@ public class OpponentsController : BingoGameComponentBase, IPlayerFlowHandler
 		opponentCard.Init(player);
 
 
-		for (int i = 0; i < 5; ++i)
+		for (int i = 0; i < Defs.MAX_CARDS; ++i)
 		{
 			BallGroupData ballGroups = (cardController != null) ? cardController.GetBallGroupData(i) : null;
 			if (ballGroups != null)
@@ -127,7 +127,7 @@ public class OpponentsController : BingoGameComponentBase, IPlayerFlowHandler
 		if (opponentCard == null)
 			return;
 
-		for (int i = 0; i < 5; ++i)
+		for (int i = 0; i < Defs.MAX_CARDS; ++i)
 		{
 			BallGroupData ballGroups = cardController.GetBallGroupData(i);
 			if (ballGroups != null)

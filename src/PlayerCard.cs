@@ -106,11 +106,11 @@ public class CardControllerBase : BingoGameComponentBase, IBingoCardController
         m_bViewsCreated = true;
         m_CardsParent = m_SampleCard.transform.parent.gameObject;
 
-        m_vPlayerCard = new PlayerCardSet[5];
+        m_vPlayerCard = new PlayerCardSet[Defs.MAX_CARDS];
 
         yield return null; // A DELAY
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < Defs.MAX_CARDS; i++)
         {
             m_vPlayerCard[i] = new PlayerCardSet();
 
@@ -192,7 +192,7 @@ public class CardControllerBase : BingoGameComponentBase, IBingoCardController
             yield return null; // some DELAY
         }
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < Defs.MAX_CARDS; i++)
             SetCardEnabled(i, false);
 
         yield return null; // some DELAY
@@ -430,7 +430,7 @@ public class CardControllerBase : BingoGameComponentBase, IBingoCardController
 
     public BallGroupData GetBallGroupData(int iIndex)
     {
-        if(iIndex < 0 || iIndex >= 5)
+        if(iIndex < 0 || iIndex >= Defs.MAX_CARDS)
             return null;
 
         return m_vPlayerCard[iIndex].m_Card.m_BallGroupData;
@@ -444,7 +444,7 @@ public class CardControllerBase : BingoGameComponentBase, IBingoCardController
 			case GameRoomItemData.ROOM_STATE.StartingGame:
 			case GameRoomItemData.ROOM_STATE.Playing:
                 {
-                    for (int iIndex = 0; iIndex < 5; iIndex++)
+                    for (int iIndex = 0; iIndex < Defs.MAX_CARDS; iIndex++)
                     {
                         SetMiniCardVisible(m_vPlayerCard[iIndex].m_MiniCard.gameObject, m_vPlayerCard[iIndex].m_bEnabled);
                     }
@@ -453,7 +453,7 @@ public class CardControllerBase : BingoGameComponentBase, IBingoCardController
             default:
                 {
                     // Default Behavior: Shows all cards
-                    for (int iIndex = 0; iIndex < 5; iIndex++)
+                    for (int iIndex = 0; iIndex < Defs.MAX_CARDS; iIndex++)
                     {
                         SetMiniCardVisible(m_vPlayerCard[iIndex].m_MiniCard.gameObject, true);
                     }

@@ -105,7 +105,7 @@ public class PlayerCardController : CardControllerBase {
 
     protected void ClearTutorial() {
         if (m_bViewsCreated) {
-            for (int i = 0; i < 5; i++) {
+            for (int i = 0; i < Defs.MAX_CARDS; i++) {
                 m_vPlayerCard[i].m_Card.ClearTutorial();
             }
         }
