@@ -10,10 +10,10 @@ public class BingoGameUtility
 
 	static public bool IsValidCoord(int row, int col)
 	{
-		if (row < 0 || row >= 5)
+		if (row < 0 || row >= Defs.CARD_DIMENSION)
 			return false;
 
-		if (col < 0 || col >= 5)
+		if (col < 0 || col >= Defs.CARD_DIMENSION)
 			return false;
 
 		return true;
@@ -26,7 +26,7 @@ public class BingoGameUtility
 
 	static public Point GetRandomValidPoint()
 	{
-		return new Point(UnityEngine.Random.Range(0, 5), UnityEngine.Random.Range(0, 5));
+		return new Point(UnityEngine.Random.Range(0, Defs.CARD_DIMENSION), UnityEngine.Random.Range(0, Defs.CARD_DIMENSION));
 	}
 
     public static int PwpEnumToVShop(Defs.POWER_UP powerupId)
