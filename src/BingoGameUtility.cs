@@ -10,10 +10,10 @@ public class BingoGameUtility
 
 	static public bool IsValidCoord(int row, int col)
 	{
-		if (row < 0 || row >= 5)
+		if (row < 0 || row >= Defs.CARD_DIMENSION)
 			return false;
 
-		if (col < 0 || col >= 5)
+		if (col < 0 || col >= Defs.CARD_DIMENSION)
 			return false;
 
 		return true;
@@ -26,7 +26,7 @@ public class BingoGameUtility
 
 	static public Point GetRandomValidPoint()
 	{
-		return new Point(UnityEngine.Random.Range(0, 5), UnityEngine.Random.Range(0, 5));
+		return new Point(UnityEngine.Random.Range(0, Defs.CARD_DIMENSION), UnityEngine.Random.Range(0, Defs.CARD_DIMENSION));
 	}
 
     public static int PwpEnumToVShop(Defs.POWER_UP powerupId)
@@ -100,7 +100,7 @@ public class BingoGameUtility
 	static public int GetPlayerViewIndexByPlayerId(int iPlayerID)
 	{
 		MinimizedCardController cardCtrl = null;
-		for (var i = 0; i < 6; ++i)
+		for (var i = 0; i < Defs.MAX_PLAYER; ++i)
 		{
 			cardCtrl = GamePlayMenu.GetInstance().opponentsController.m_vOpponents[i];
 			if (cardCtrl != null && cardCtrl.m_PlayerData != null && iPlayerID == cardCtrl.m_PlayerData.iPlayerId)
@@ -144,7 +144,7 @@ public class BingoGameUtility
 
 	static public Vector3 GetPlayerPosition(int iSlot, Vector3 vDistance)
 	{
-		return GetPlayerPosition(iSlot, vDistance, Vector3.zero, 6);
+		return GetPlayerPosition(iSlot, vDistance, Vector3.zero, Defs.MAX_PLAYER);
 	}
 
 	static public void DoAnimateText(FormatedSpriteText text, float fValue, float fDuration, EZAnimation.CompletionDelegate endCallback)
@@ -169,7 +169,7 @@ public class BingoGameUtility
 			return;
 		}
 
-		string text = UtilityScript.CurrencyFormat(iMoneyDifValue).ToString();		
+		string text = UtilityScript.CurrencyFormat(iMoneyDifValue);		
 		
 		Vector3 prefPos = textReference.transform.localPosition;
 		prefPos.z = prefPos.z - 0.4f;

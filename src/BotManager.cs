@@ -239,7 +239,7 @@ public class BotManager : BingoGameComponentBase
         {
             Hashtable pHash = new Hashtable();
             string sDebug = "null";
-            for (int iCard = 0; iCard < 5; iCard++)
+            for (int iCard = 0; iCard < Defs.MAX_CARDS; iCard++)
             {
                 sDebug = "null";
                 BallGroupData pBalls = null;
@@ -282,11 +282,11 @@ public class BotManager : BingoGameComponentBase
             StartCoroutine(pBot.CheckNumberDrawn(iNumber));
         }
 
-        iTEMP++;
+        m_iDrawnBallCount++;
         Log("On Draw Ball");
     }
 
-    protected int iTEMP = 0;
+    protected int m_iDrawnBallCount = 0;
     /// <summary>    	
 	/// Notify that one game client has connected. The method that read the Event "onUserJoinRoom"
 	/// </summary>

@@ -29,12 +29,12 @@ public class GameMultiplayerScript : MonoBehaviour
 
 	public int[] m_iUserChecker = { -1, -1, -1, -1, -1, -1 };
 
-	public UserCardInfo[] m_UserCardChecker = new UserCardInfo[6];
+	public UserCardInfo[] m_UserCardChecker = new UserCardInfo[Defs.MAX_PLAYER];
 	protected string m_sUserCardJsonString = string.Empty;
 
 	public void ResetUserCardChecker()
 	{
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < Defs.MAX_PLAYER; i++)
 		{			
 			m_UserCardChecker[i].Reset();
 		}
@@ -48,7 +48,7 @@ public class GameMultiplayerScript : MonoBehaviour
 
 	public int GetUserCardInfoIndex(int iUserId)
 	{
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < Defs.MAX_PLAYER; i++)
 		{
 			if (m_UserCardChecker[i].UserId == iUserId)
 			{
@@ -57,7 +57,7 @@ public class GameMultiplayerScript : MonoBehaviour
 			}
 
 		}
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < Defs.MAX_PLAYER; i++)
 		{
 			if (m_UserCardChecker[i].UserId == -1)
 			{
@@ -86,7 +86,7 @@ public class GameMultiplayerScript : MonoBehaviour
 	public string UserInfoToJson()
 	{
 		Hashtable hashtable = new Hashtable();
-		for(int i = 0; i < 6 ; i ++)
+		for(int i = 0; i < Defs.MAX_PLAYER ; i ++)
 		{
 			hashtable[i.ToString()] = m_UserCardChecker[i].ToJson();
 		}
@@ -99,7 +99,7 @@ public class GameMultiplayerScript : MonoBehaviour
 	{
 		m_sUserCardJsonString = json;
 		JsonObjectHelper jHelper = new JsonObjectHelper(json);
-		for (int i = 0; i < 6; i ++)
+		for (int i = 0; i < Defs.MAX_PLAYER; i ++)
 		{
 			JsonObjectHelper j2 = new JsonObjectHelper(jHelper.GetString(i.ToString()));
 			m_UserCardChecker[i].UserId = j2.GetInt("userId");
@@ -138,7 +138,7 @@ public class GameMultiplayerScript : MonoBehaviour
 	}
 
 	bool CreateButton(int iCount, string sText){
-		return GUI.Button(new Rect(GetPosY(iCount), 60, 200,40), sText);
+		return GUI.Button(new Rect(GetPosX(iCount), 60, 200,40), sText);
 	}
 
 	public void OnConfirmExit()
@@ -155,7 +155,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		TimeoutSystem.StopTimeout();
 	}
 
-	int GetPosY(int iCount){
+	int GetPosX(int iCount){
 		int p = 200;
 		return iCount*p + 50;
 	}
@@ -228,7 +228,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		int iCount = 0;
 		if (m_UserCardChecker[GetUserCardInfoIndex(Player.m_data.iPlayerId)].Bet > 0)
 			iCount ++;
-		for(int i = 1; i < 6 ; i ++)
+		for(int i = 1; i < Defs.MAX_PLAYER ; i ++)
 		{
 			s += "["+i+":";
 
@@ -434,9 +434,9 @@ public class GameMultiplayerScript : MonoBehaviour
 		if (iRemaining < 0)
 			return ;
 		if (iUserId == COUNTDOWN_NEW_TIME
-		    && iRemaining < 15)
+		    && iRemaining < Defs.MIN_TIME_TO_USER_BUY)
 		{
-			iRemaining = 15;			
+			iRemaining = Defs.MIN_TIME_TO_USER_BUY;			
 			iUserId = COUNTDOWN_SET_EVERYBODY;
 		}
 		hashtable["timeRemaining"] = iRemaining;			
@@ -619,10 +619,10 @@ public class GameMultiplayerScript : MonoBehaviour
 			}
 			
 			TimeoutSystem.StopTimeout();	
-			int[] ballList = new int[75];
-			ArrayList avFriends = jDataHelper.ToArray("list");
-			for (int i = 0; i < avFriends.Count; i++ )
-				ballList[i] = int.Parse(avFriends[i].ToString());	
+			int[] ballList = new int[Defs.MAX_DRAWN_BALLS];
+			ArrayList avBalls = jDataHelper.ToArray("list");
+			for (int i = 0; i < avBalls.Count; i++ )
+				ballList[i] = int.Parse(avBalls[i].ToString());	
 			m_GamePlayMenu.OnBallListReceived(ballList);
 			OnFinishSyncronization();
 		}
@@ -758,7 +758,7 @@ public class GameMultiplayerScript : MonoBehaviour
 
 	bool UserHadChecked(int iUserId)
 	{
-		for (int i = 0; i < 6; i ++)
+		for (int i = 0; i < Defs.MAX_PLAYER; i ++)
 		{
 			if (m_iUserChecker[i] == iUserId)
 			{				
@@ -772,7 +772,7 @@ public class GameMultiplayerScript : MonoBehaviour
 	{
 		if (UserHadChecked(iUserId))
 			return ;
-		for (int i = 0; i < 6; i ++)
+		for (int i = 0; i < Defs.MAX_PLAYER; i ++)
 		{
 			if (m_iUserChecker[i] == -1)
 			{
@@ -782,7 +782,7 @@ public class GameMultiplayerScript : MonoBehaviour
 			}
 		}
 		string p = string.Empty;
-		for (int i = 0; i < 6 ; i ++)
+		for (int i = 0; i < Defs.MAX_PLAYER ; i ++)
 		{			
 			p += "["+i+":" + m_iUserChecker[i] + "]  ";
 		}
@@ -791,7 +791,7 @@ public class GameMultiplayerScript : MonoBehaviour
 
 	void ClearChecker()
 	{
-		for (int i = 0; i < 6; i ++)
+		for (int i = 0; i < Defs.MAX_PLAYER; i ++)
 		{			
 			m_iUserChecker[i] = -1;
 		}
@@ -804,18 +804,17 @@ public class GameMultiplayerScript : MonoBehaviour
 		string sSecond = string.Empty;
 		Log ("AMOUNT: " + iMax);
 		string ss = string.Empty;
-		for (int i = 0; i < 6 ; i ++)
+		for (int i = 0; i < Defs.MAX_PLAYER ; i ++)
 		{			
 			ss += "["+i+":" + m_iUserChecker[i] + "]  ";
 		}
 		Log("m_iUserChecker:  " + ss);
-		for (int i = 0; i < 6 ; i ++)
+		for (int i = 0; i < Defs.MAX_PLAYER ; i ++)
 		{
 			if (oc.m_vOpponents[i] == null
 			    || oc.m_vOpponents[i].m_PlayerData == null)
 			    continue;			
-			string sTemp = sSecond;			
-			sSecond = sTemp + "[" + i + ":" + oc.m_vOpponents[i].m_PlayerData.iPlayerId + "," + oc.m_vOpponents[i].m_PlayerData.sName + "]  ";
+			sSecond += "[" + i + ":" + oc.m_vOpponents[i].m_PlayerData.iPlayerId + "," + oc.m_vOpponents[i].m_PlayerData.sName + "]  ";
 			
 			if (UserHadChecked(oc.m_vOpponents[i].m_PlayerData.iPlayerId) == false)
 			{
@@ -837,7 +836,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		if (card == null)			
 			return ;
 		
-		for (int cardIndex = 0; cardIndex < 5; cardIndex ++)
+		for (int cardIndex = 0; cardIndex < Defs.MAX_CARDS; cardIndex ++)
 		{			
 			string s = jDataHelper.GetString("card"+cardIndex);
 			if (s == null || s == "null")
@@ -862,7 +861,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		Hashtable hashTable = new Hashtable(); 
 		int iMyIndex = 0;//Always use the first card
 		MinimizedCardController card = GamePlayMenu.GetInstance().opponentsController.m_vOpponents[iMyIndex];		
-		for (int i = 0; i < 5; i ++)
+		for (int i = 0; i < Defs.MAX_CARDS; i ++)
 		{
 			string s = "null";
 			if (card != null 
@@ -881,12 +880,12 @@ public class GameMultiplayerScript : MonoBehaviour
 	public static int[] GetRandomizedBallList()
 	{
 		ArrayList avBallList = new ArrayList();
-		int[] avRandomBallList = new int[75];
+		int[] avRandomBallList = new int[Defs.MAX_DRAWN_BALLS];
 		
-		for (int i = 0; i < 75; i ++)
+		for (int i = 0; i < Defs.MAX_DRAWN_BALLS; i ++)
 			avBallList.Add( (i+1) );
 		
-		for (int i = 0; i < 75; i ++)
+		for (int i = 0; i < Defs.MAX_DRAWN_BALLS; i ++)
 		{
 			int iRandomNumber = Random.Range(0, avBallList.Count);
 			avRandomBallList[i] = (int)avBallList[iRandomNumber];
@@ -929,7 +928,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		iID ++;
 		
 		//Then the opponents
-		for (int i = 0; i < 6 ; i ++)
+		for (int i = 0; i < Defs.MAX_PLAYER ; i ++)
 		{			
 			if (m_GamePlayMenu.GetRoomData().vPlayers[i] != null
 			    && m_GamePlayMenu.GetRoomData().vPlayers[i].iPlayerId != Player.m_data.iPlayerId)
@@ -997,14 +996,13 @@ public class GameMultiplayerScript : MonoBehaviour
 		arAllPlayersIDs[iID] = Player.m_data.iPlayerId;
 		iID ++;
 
-		for (int i = 1; i < 6 ; i ++)
+		for (int i = 1; i < Defs.MAX_PLAYER ; i ++)
 		{			
 			if (m_GamePlayMenu.GetRoomData().vPlayers[i] != null
 			    && m_GamePlayMenu.GetRoomData().vPlayers[i].iPlayerId != Player.m_data.iPlayerId)
 			{				
 				arAllPlayersIDs[iID] = m_GamePlayMenu.GetRoomData().vPlayers[i].iPlayerId;
-				string sTemp = ss;
-				ss = sTemp + "[" + arAllPlayersIDs[iID] + "]  ";
+				ss += "[" + arAllPlayersIDs[iID] + "]  ";
 				iID ++;
 			}
 		}
@@ -1037,7 +1035,7 @@ public class GameMultiplayerScript : MonoBehaviour
 		}
 		int iPot = 0;
 		int iNumOfUserChecker = 0; 
-		for (int i = 0; i < 6; i ++)
+		for (int i = 0; i < Defs.MAX_PLAYER; i ++)
 		{
 			if (m_UserCardChecker[i].UserId> 0)
 			{
@@ -1054,7 +1052,7 @@ public class GameMultiplayerScript : MonoBehaviour
 			Log("Something is wrogn [iNumberOfActivePlayers:" + iNumberOfActivePlayers + "]");
 			//If the user checker doesnt have the current player, 
 			bool isUserIncluded = false;
-			for (int i = 0; i < 6 ; i ++)
+			for (int i = 0; i < Defs.MAX_PLAYER ; i ++)
 			{	
 				if (m_UserCardChecker[i].UserId == Player.m_data.iPlayerId)
 				{
@@ -1069,14 +1067,14 @@ public class GameMultiplayerScript : MonoBehaviour
 			}
 				
 			//Update the bet-checker cleaning players who left
-			for (int i = 0; i < 6 ; i ++)
+			for (int i = 0; i < Defs.MAX_PLAYER ; i ++)
 			{
 				if (m_UserCardChecker[i].UserId == -1)
 					continue;
 				int iIdToFind = m_UserCardChecker[i].UserId; 
 				bool isUserIncluded2 = true;
 				Log("  # Testing Id = " + iIdToFind);
-				for (int j = 0; j < 6; j++)
+				for (int j = 0; j < Defs.MAX_PLAYER; j++)
 				{
 					if (GamePlayMenu.GetInstance().GetRoomData().vPlayers[j] == null)
 						continue;
@@ -1110,14 +1108,13 @@ public class GameMultiplayerScript : MonoBehaviour
 		int iID = 0;
 		arAllPlayersIDs[iID] = Player.m_data.iPlayerId;
 		iID ++;
-		for (int i = 1; i < 6 ; i ++)
+		for (int i = 1; i < Defs.MAX_PLAYER ; i ++)
 		{			
 			if (m_GamePlayMenu.GetRoomData().vPlayers[i] != null
 			    && m_GamePlayMenu.GetRoomData().vPlayers[i].iPlayerId != Player.m_data.iPlayerId)
 			{		
 				arAllPlayersIDs[iID] = m_GamePlayMenu.GetRoomData().vPlayers[i].iPlayerId;
-				string sTemp = ss;
-				ss = sTemp + "[" + arAllPlayersIDs[iID] + "]  ";
+				ss += "[" + arAllPlayersIDs[iID] + "]  ";
 				iID ++;
 			}
 		}
@@ -1145,7 +1142,7 @@ public class GameMultiplayerScript : MonoBehaviour
 	{
 		if (Player.m_data.Token
 		    && m_GamePlayMenu.m_pGameFlow.GetState() == StateFlow_e.ST_WAITING_RESOURCES
-		    && m_GamePlayMenu.prepareGame.GetRemainingTime() < 15)
+		    && m_GamePlayMenu.prepareGame.GetRemainingTime() < Defs.MIN_TIME_TO_USER_BUY)
 		{
 						
 			SendTokenNotificationMessage ();
@@ -1187,10 +1184,10 @@ public class GameMultiplayerScript : MonoBehaviour
 
 	public void SendPotBonus()
 	{
-		if (GamePlayMenu.GetInstance().GetRoomData().GetActivePlayerAmount() <= 3)
+		if (GamePlayMenu.GetInstance().GetRoomData().GetActivePlayerAmount() <= Defs.POT_BONUS_MINIMUM_USERS)
 		{
 			int iRefund = GamePlayMenu.GetInstance().GetRoomData().GetCurrentPot();
-			iRefund = (int)(iRefund * 0.25f);
+			iRefund = (int)(iRefund * Defs.POT_BONUS_FACTOR);
 			OnHousePotChange(iRefund);
 		}
 	}

@@ -267,11 +267,11 @@ public class GamePlayMenu
 		}
 		else
 		{
-			prepareGame.SetRemainingTime(30);
+			prepareGame.SetRemainingTime(Defs.COUNT_DOWN_TIME);
 			MultiplayerScript.ResetUserCardChecker();
 			m_pGameFlow.SetState(StateFlow_e.ST_COUNTDOWN);
 			MultiplayerScript.SendTokenNotificationMessage();
-			MultiplayerScript.SendTimeRemainingMessage(-2);			
+			MultiplayerScript.SendTimeRemainingMessage(GameMultiplayerScript.COUNTDOWN_SET_EVERYBODY);			
 		}
 		
 		yield return null;
@@ -362,7 +362,7 @@ public class GamePlayMenu
 		Log("GamePlayMenu:OnConfirmExit");
 		if(GamePlayMenu.GetInstance().m_pGameFlow.GetState() == StateFlow_e.ST_WAITING_SERVER)
 		{
-			int temp = Player.m_data.RestorePendingMoney ();
+			Player.m_data.RestorePendingMoney ();
 		}
 		AchievementManager.GetSelf().OnLostBingo();
 		LordaRioFacade.LeaveRoom();
@@ -400,7 +400,7 @@ public class GamePlayMenu
 		m_pBingoCardSwitcher.StartCheckCard();
 		if(Player.m_data.Token)
 		{
-			RoomCookieManager.SetCookie(4, GetCurrentBall().ToString(), true);
+			RoomCookieManager.SetCookie(Defs.GAME_ROOM_GAME_BALL_INDEX, GetCurrentBall().ToString(), true);
 			MultiplayerScript.SendCurrentBallMessage();
 		}
 	}
@@ -432,15 +432,15 @@ public class GamePlayMenu
 		if ( prepareGame.GetRemainingTime() <= 0 )
 			ResetTimer();
 		else 
-			prepareGame.SetRemainingTime(30);
+			prepareGame.SetRemainingTime(Defs.COUNT_DOWN_TIME);
 	}
 	
 	public void ResetTimerWithMinTime() {
 		if(Player.m_data.Token)
 		{
-			prepareGame.SetRemainingTime(15);
+			prepareGame.SetRemainingTime(Defs.MIN_TIME_TO_USER_BUY);
 			MultiplayerScript.SendTokenNotificationMessage();
-			MultiplayerScript.SendTimeRemainingMessage(-2);
+			MultiplayerScript.SendTimeRemainingMessage(GameMultiplayerScript.COUNTDOWN_SET_EVERYBODY);
 		}
 		m_pQuitStayPopup = null;
 		PopupController.CloseAllPopups();
@@ -450,9 +450,9 @@ public class GamePlayMenu
 		CancelInvoke("ResetTimer");
 		if(Player.m_data.Token)
 		{
-			prepareGame.SetRemainingTime(30);
+			prepareGame.SetRemainingTime(Defs.COUNT_DOWN_TIME);
 			MultiplayerScript.SendTokenNotificationMessage();
-			MultiplayerScript.SendTimeRemainingMessage(-2);
+			MultiplayerScript.SendTimeRemainingMessage(GameMultiplayerScript.COUNTDOWN_SET_EVERYBODY);
 		}
 		m_pQuitStayPopup = null;
 		PopupController.CloseAllPopups();
@@ -476,8 +476,8 @@ public class GamePlayMenu
 			MultiplayerScript.SendRequestTimeRemainingMessage();
 		else
 		{
-			prepareGame.SetRemainingTime(30);
-			MultiplayerScript.SendTimeRemainingMessage(-2);
+			prepareGame.SetRemainingTime(Defs.COUNT_DOWN_TIME);
+			MultiplayerScript.SendTimeRemainingMessage(GameMultiplayerScript.COUNTDOWN_SET_EVERYBODY);
 		}
 	}
 	
@@ -685,7 +685,7 @@ public class GamePlayMenu
 			MultiplayerScript.CheckToken();
 			if(Player.m_data.Token)
 			{
-				StartCountDown(30);
+				StartCountDown(Defs.COUNT_DOWN_TIME);
 			}
 		}
 	}
