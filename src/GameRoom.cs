@@ -240,7 +240,7 @@ public class GameRoom: BingoMenuBase
 		Log("#### [OnGameRoomCookieDownload] iKey:"+iKey+" iRoomId:"+iRoomId+" sCookie:"+sCookie);
 		string[] vCookie = RoomCookieManager.Load( sCookie );
 
-		if(iKey != 99){
+		if(iKey != Defs.GAME_ROOM_MASTER_COOKIE){
 			Log("#### [OnGameRoomCookieDownload] skiping");
 			return;
 		}
@@ -251,7 +251,7 @@ public class GameRoom: BingoMenuBase
 		}else{
 			int iState = 1;
 			try{
-				iState = int.Parse(vCookie[3]);
+				iState = int.Parse(vCookie[Defs.GAME_ROOM_GAME_STATUS]);
 			}catch{
 				iState = 1;
 				Log("Error converting cookie to int (Defs.GAME_ROOM_GAME_STATUS)");
@@ -261,7 +261,7 @@ public class GameRoom: BingoMenuBase
 			if(eState == GameRoomItemData.ROOM_STATE.CountingDown)
 			{
 				OnStopProcessingPlayNow ();
-				EnterRoom (new GameRoomItemData (CurrentLevel, iRoomId, GameRoomItemData.ROOM_STATE.CountingDown, 30), true);
+				EnterRoom (new GameRoomItemData (CurrentLevel, iRoomId, GameRoomItemData.ROOM_STATE.CountingDown, Defs.COUNT_DOWN_TIME), true);
 			}else{
 				CheckNextRoomForPlayNow();
 			}
@@ -322,7 +322,7 @@ public class GameRoom: BingoMenuBase
 			}
 			
 			int iUserCount = jHelper.GetInt("userCount");
-			if(iUserCount > 0 && iUserCount < 6)
+			if(iUserCount > 0 && iUserCount < MAX_PLAYERS_IN_ROOM)
 			{
 				int iRoomId = jHelper.GetInt("sfId");
 
@@ -520,7 +520,7 @@ public class GameRoom: BingoMenuBase
 		{
 			yield return null;
 			
-			GameRoomItem item = CreateRoomView(-12345, CurrentLevel);
+			GameRoomItem item = CreateRoomView(Defs.NEW_ROOM_ID, CurrentLevel);
 			
 			if( item == null ) continue;
 			
@@ -578,11 +578,11 @@ public class GameRoom: BingoMenuBase
 				if( data.GetBool("isLobby") )
 					continue;
 
-				int iLevel = 1000 + (int)CurrentLevel;
+				int iLevel = Defs.GAME_SET_NEWBIE + (int)CurrentLevel;
 				if( data.GetInt("gameSetId") != iLevel )
 					continue;
 
-				if( data.GetInt("userCount") >= 6 )
+				if( data.GetInt("userCount") >= MAX_PLAYERS_IN_ROOM )
 					continue;
 
 				GameRoomItem roomView = null;
@@ -698,7 +698,7 @@ public class GameRoom: BingoMenuBase
 	{
 		foreach( GameRoomItem room in RoomItemList )
 		{
-			if( room != null && room.m_data.m_iRoomNumberId != -12345 )
+			if( room != null && room.m_data.m_iRoomNumberId != Defs.NEW_ROOM_ID )
 			{
 				int iCount = room.m_data.GetActivePlayerAmount();
 				if( iCount <= 4 )
@@ -814,7 +814,7 @@ public class GameRoom: BingoMenuBase
 	
 	public void OnClickRoomItem( GameRoomItemData roomItemData )
 	{
-		if(roomItemData.m_iRoomNumberId == -12345)
+		if(roomItemData.m_iRoomNumberId == Defs.NEW_ROOM_ID)
 		{
 			ClbSound.Play(BingoAudioList.m_Instance.m_ButtonClick, SOUND_GROUP.SFX);
 			OnClickNewRoom();
@@ -928,22 +928,22 @@ public class GameRoom: BingoMenuBase
 	
 	public static int LevelToGameId(int iCurLevel)
 	{
-        if (iCurLevel == 0) { return 1000; }
-        else if (iCurLevel == 1) { return 1001; }
-        else if (iCurLevel == 2) { return 1002; }
-        else if (iCurLevel == 3) { return 1003; }
-		else if (iCurLevel == 4) { return 1004; }
+        if (iCurLevel == 0) { return Defs.GAME_SET_NEWBIE; }
+        else if (iCurLevel == 1) { return Defs.GAME_SET_BEGINNER; }
+        else if (iCurLevel == 2) { return Defs.GAME_SET_ADVANCED; }
+        else if (iCurLevel == 3) { return Defs.GAME_SET_EXPERT; }
+		else if (iCurLevel == 4) { return Defs.GAME_SET_MASTER; }
 
-		return 1000;
+		return Defs.GAME_SET_NEWBIE;
 	}
 	
 	public static Defs.ROOM_LEVEL GameIdToLevel(int iGameId)
 	{		
-		if (iGameId == 1000) return Defs.ROOM_LEVEL.Newbie;
-		if (iGameId == 1001) return Defs.ROOM_LEVEL.Beginner;
-		if (iGameId == 1002) return Defs.ROOM_LEVEL.Advanced;
-		if (iGameId == 1003) return Defs.ROOM_LEVEL.Expert;
-		if (iGameId == 1004) return Defs.ROOM_LEVEL.Master;
+		if (iGameId == Defs.GAME_SET_NEWBIE) return Defs.ROOM_LEVEL.Newbie;
+		if (iGameId == Defs.GAME_SET_BEGINNER) return Defs.ROOM_LEVEL.Beginner;
+		if (iGameId == Defs.GAME_SET_ADVANCED) return Defs.ROOM_LEVEL.Advanced;
+		if (iGameId == Defs.GAME_SET_EXPERT) return Defs.ROOM_LEVEL.Expert;
+		if (iGameId == Defs.GAME_SET_MASTER) return Defs.ROOM_LEVEL.Master;
 
 		return Defs.ROOM_LEVEL.Newbie;
 	}
@@ -1038,11 +1038,9 @@ public class GameRoom: BingoMenuBase
 		{
 			BotManager b = BotManager.GetSelf();
 			b.Clean();
-			EnterRoom( new GameRoomItemData( CurrentLevel, iRoomId, GameRoomItemData.ROOM_STATE.CountingDown, 30 ), false );
+			EnterRoom( new GameRoomItemData( CurrentLevel, iRoomId, GameRoomItemData.ROOM_STATE.CountingDown, Defs.COUNT_DOWN_TIME ), false );
 
-			int iKey = 3;
-			int iValue = 1;
-			RoomCookieManager.SetCookie(iKey, iValue.ToString(), true);
+			RoomCookieManager.SetCookie(Defs.GAME_ROOM_GAME_STATUS, ((int)GameRoomItemData.ROOM_STATE.CountingDown).ToString(), true);
 		}else{
 			PopupInputDialog.ShowConfirm(Lokaki.GetText(159));
 		}
