@@ -76,11 +76,7 @@ public class GameRoom: BingoMenuBase
 	{
 		if( Player.m_data != null )
 		{
-			string str = string.Empty;
-			int iVal = Player.m_data.iMoney;
-	
-			str = m_sMoneyText.Replace("<money>", UtilityScript.CurrencyFormat(iVal)).ToUpper(); 
-			LabelMoneyInfo.Text = str;
+			LabelMoneyInfo.Text = m_sMoneyText.Replace("<money>", UtilityScript.CurrencyFormat(Player.m_data.iMoney)).ToUpper(); 
 		}
 	}
 
@@ -88,11 +84,10 @@ public class GameRoom: BingoMenuBase
 	{
 		base.OnWake();
 
-		string str = string.Empty;
 		RefreshMoney();
 
 		m_RoomViewsPool.ClearExcess(true);
-		((SpawnPool)ImageToDownload.GetLoadingObjPool()).ClearExcess(true);
+		ImageToDownload.GetLoadingObjPool().ClearExcess(true);
 		
 		UpdateTabView();
 	}
@@ -341,7 +336,7 @@ public class GameRoom: BingoMenuBase
 
 	public void RetrieveRooms()
 	{
-		RetrieveRooms( (Defs.ROOM_LEVEL)CurrentLevel );
+		RetrieveRooms( CurrentLevel );
 	}
 
 	public void UpdateRoomInfo( JsonObjectHelper jHelper )
@@ -375,8 +370,7 @@ public class GameRoom: BingoMenuBase
 						{
 							if(jsonList[j] == null)
 								continue;
-							int slotPlayer = j;
-							roonInfo[j] = new TempRoomInfo( slotPlayer, GameRoomPlayerData.CreatePlayer(jsonList[j]));
+							roonInfo[j] = new TempRoomInfo( j, GameRoomPlayerData.CreatePlayer(jsonList[j]));
 						}
 
 						UpdateRoomInfo( i, roonInfo );
@@ -736,27 +730,27 @@ public class GameRoom: BingoMenuBase
 	
 	protected void RetrieveNewbie()
 	{
-		RetrieveRooms((Defs.ROOM_LEVEL)Defs.ROOM_LEVEL.Newbie);
+		RetrieveRooms(Defs.ROOM_LEVEL.Newbie);
 	}
 	
 	protected void RetrieveBeginner()
 	{
-		RetrieveRooms((Defs.ROOM_LEVEL)Defs.ROOM_LEVEL.Beginner);
+		RetrieveRooms(Defs.ROOM_LEVEL.Beginner);
 	}
 	
 	protected void RetrieveAdvanced()
 	{
-		RetrieveRooms((Defs.ROOM_LEVEL)Defs.ROOM_LEVEL.Advanced);
+		RetrieveRooms(Defs.ROOM_LEVEL.Advanced);
 	}
 	
 	protected void RetrieveExpert()
 	{
-		RetrieveRooms((Defs.ROOM_LEVEL)Defs.ROOM_LEVEL.Expert);
+		RetrieveRooms(Defs.ROOM_LEVEL.Expert);
 	}
 	
 	protected void RetrieveMaster()
 	{
-		RetrieveRooms((Defs.ROOM_LEVEL)Defs.ROOM_LEVEL.Master);
+		RetrieveRooms(Defs.ROOM_LEVEL.Master);
 	}
 	
 	public static string GetLevelName( Defs.ROOM_LEVEL level )
