@@ -640,7 +640,7 @@ public class GameRoom: BingoMenuBase
 		#endif
 	}
 	
-	public IEnumerator asdf()
+	public IEnumerator WaitOneSecond()
 	{
 		yield return new WaitForSeconds(1.0f);
 	}
