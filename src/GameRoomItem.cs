@@ -6,7 +6,7 @@ public class GameRoomItem : BingoUIBase
 {
 	public GameRoomPlayer PlayerSample;
 	[HideInInspector]
-	public GameRoomPlayer[] m_vPlayersView = new GameRoomPlayer[6];
+	public GameRoomPlayer[] m_vPlayersView = new GameRoomPlayer[Defs.MAX_PLAYER];
 	public UIScrollList PlayerListComponent;
 	public UIButton m_EnterRoomButton;
 	
@@ -15,7 +15,7 @@ public class GameRoomItem : BingoUIBase
 	
 	public bool m_bUpdated = false;
 	const float fInterval = 0.3f;
-	const int iInvalidRoomId = -12345;
+	const int iInvalidRoomId = Defs.NEW_ROOM_ID;
 
 	//Labels
 	public SpriteText RoomNameLabel;
@@ -55,7 +55,7 @@ public class GameRoomItem : BingoUIBase
 	{
 		if (m_bCreated)
         {
-			for (int iCont = 0; iCont < 6; ++iCont) m_vPlayersView[iCont].SetActive(false);
+			for (int iCont = 0; iCont < Defs.MAX_PLAYER; ++iCont) m_vPlayersView[iCont].SetActive(false);
 			return;
 		}
 	
@@ -68,7 +68,7 @@ public class GameRoomItem : BingoUIBase
 		float fXOffset = PlayerSample.m_InactiveObject.GetComponent<UIButton>().GetSize().x;
 		fXOffset += fInterval;
 		
-		for (int iCont = 0; iCont < 6; ++iCont)
+		for (int iCont = 0; iCont < Defs.MAX_PLAYER; ++iCont)
         {
 			//Create Player Item
 			GameRoomPlayer newPlayerView = (GameRoomPlayer) Instantiate(PlayerSample);
@@ -124,7 +124,7 @@ public class GameRoomItem : BingoUIBase
 		StopAllCoroutines();	// the countdown timer runs only while counting down (StartUpdating)
 		if (m_data.roomState == GameRoomItemData.ROOM_STATE.Playing)
         {
-			aux = m_sPlayingStateText.Replace("<balls>", m_iDrawBallIndex.ToString()).Replace("<total>", 75.ToString());
+			aux = m_sPlayingStateText.Replace("<balls>", m_iDrawBallIndex.ToString()).Replace("<total>", Defs.MAX_DRAWN_BALLS.ToString());
 
 			//Stop timer coroutine
 			StopAllCoroutines();
@@ -169,8 +169,7 @@ public class GameRoomItem : BingoUIBase
 	public void UpdatePlayers()
     {
 		int iAmount = m_data.GetActivePlayerAmount();
-		int iMax = 6;
-		m_PlayersCount.Text = m_sPlayersCountText.Replace("<Players>", iAmount.ToString()).Replace("<TotalPlayers>", iMax.ToString());
+		m_PlayersCount.Text = m_sPlayersCountText.Replace("<Players>", iAmount.ToString()).Replace("<TotalPlayers>", Defs.MAX_PLAYER.ToString());
 	}
 	
 	public void UpdateRoomData()
