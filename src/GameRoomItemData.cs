@@ -48,7 +48,7 @@ public class GameRoomItemData
 	m_iRoomPlayCount ;
 	
 	private GameRoomPlayerData[]
-	m_vPlayers = new GameRoomPlayerData[6];
+	m_vPlayers = new GameRoomPlayerData[Defs.MAX_PLAYER];
 
     public GameRoomItemData(){}
     public GameRoomItemData( Defs.ROOM_LEVEL iType ){ this.iType = iType ; }
@@ -114,7 +114,7 @@ public class GameRoomItemData
 	
     public GameRoomPlayerData GetPlayerById( int id )
     {
-        for( int i=0 ; i<6 ; ++i )
+        for( int i=0 ; i<Defs.MAX_PLAYER ; ++i )
         {
             if(m_vPlayers[i] != null && m_vPlayers[i].iPlayerId == id)
             {
@@ -136,7 +136,7 @@ public class GameRoomItemData
 	}
 	public void ClearPlayerList()
 	{
-		for( int i=0 ; i<6 ; ++i )
+		for( int i=0 ; i<Defs.MAX_PLAYER ; ++i )
 		{
 			m_vPlayers[i] = null ;
 		}
@@ -150,7 +150,7 @@ public class GameRoomItemData
 	public bool AddPlayer( GameRoomPlayerData player, bool bRealPlayer)
 	{
         int iEmptySlot = -1;
-        for (int i = 1; i < 6; ++i)
+        for (int i = 1; i < Defs.MAX_PLAYER; ++i)
         {
             if (m_vPlayers[i] == null)
             {
@@ -163,7 +163,7 @@ public class GameRoomItemData
         {
             if (iEmptySlot >= 0)
             {
-                for (int i = 0; i < 6; ++i)
+                for (int i = 0; i < Defs.MAX_PLAYER; ++i)
                 {
                     if (m_vPlayers[i] != null && m_vPlayers[i].iSlot == 0)
                     {
@@ -194,7 +194,7 @@ public class GameRoomItemData
     {
         string sPrint = string.Empty;
 
-        for (int i = 1; i < 6; ++i)
+        for (int i = 1; i < Defs.MAX_PLAYER; ++i)
         {
             if (m_vPlayers[i] != null)
             {
@@ -212,7 +212,7 @@ public class GameRoomItemData
     {
         bool bResult = false;
 
-        for (int i = 0; i < 6; ++i)
+        for (int i = 0; i < Defs.MAX_PLAYER; ++i)
         {
             if (m_vPlayers[i] != null 
                 && m_vPlayers[i].iPlayerId == player.iPlayerId )
@@ -298,7 +298,7 @@ public class GameRoomItemData
 	public int GetFirstEmptySlot()
 	{
 		int iResult = -1 ;
-		for( int i=0 ; i<6 ; ++i )
+		for( int i=0 ; i<Defs.MAX_PLAYER ; ++i )
 		{
 			if(m_vPlayers[i] == null)
 			{
@@ -313,7 +313,7 @@ public class GameRoomItemData
 	
 	public bool HasPlayerEnough()
 	{
-		return GetActivePlayerAmount() >= 2 ;
+		return GetActivePlayerAmount() >= Defs.MIN_PLAYER ;
 	}
 
 	//////////////////////////////////////////////////////////////////////////////////////////////
@@ -365,7 +365,7 @@ public class GameRoomItemData
 	
     public void Reset()
     {
-        m_vPlayers = new GameRoomPlayerData[6];
+        m_vPlayers = new GameRoomPlayerData[Defs.MAX_PLAYER];
         m_iCurrentPot = 0;
         m_RoomState = ROOM_STATE.Waiting ;
 		m_iRoomPlayCount = 0;
