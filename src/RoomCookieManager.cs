@@ -92,16 +92,16 @@ public	static class RoomCookieManager
 		for (int i = 1; i <= Defs.GAME_ROOM_NUMBER_OF_COOKIES; ++i )
 		{
 			//Time
-			if( i == 1 )
+			if( i == Defs.GAME_ROOM_TIME )
 				str += "Time["+ Cookies[i] +"] ";
 			//Pot
-			if( i == 2 )
+			if( i == Defs.GAME_ROOM_HOUSE_POT )
 				str += "pot["+ Cookies[i] +"] ";
 			//State
-			if( i == 3 )
+			if( i == Defs.GAME_ROOM_GAME_STATUS )
 				str += "Status["+ (GameRoomItemData.ROOM_STATE)(int.Parse(Cookies[i]))+"] ";
 			//Ball Index
-			if( i == 4 )
+			if( i == Defs.GAME_ROOM_GAME_BALL_INDEX )
 				str += "BallIndex["+ Cookies[i] +"] ";
 		}
 		
