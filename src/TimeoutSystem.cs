@@ -45,7 +45,7 @@ class TimeoutSystem : MonoBehaviour
 		
 		StopTimeout();
 
-		GetSelf().Invoke("OnTimeout", 50.0f);
+		GetSelf().Invoke("OnTimeout", Defs.GENERAL_TIMEOUT_TIME);
 	}
 
 	public static void StartServerWaitTimeout(SimpleCallback pOnOpen)
@@ -56,7 +56,7 @@ class TimeoutSystem : MonoBehaviour
 		
 		StopTimeout();
 
-		GetSelf().Invoke("OnTimeout", 15.0f);
+		GetSelf().Invoke("OnTimeout", Defs.SERVERWAIT_TIMEOUT_TIME);
 	}
 	
 	public static void StopTimeout()
