@@ -5,9 +5,9 @@ public class TempRoomInfo
     public int m_iSlot;
     public GameRoomPlayerData m_Player;
 
-    public TempRoomInfo(int m_iSlot, GameRoomPlayerData m_Player)
+    public TempRoomInfo(int iSlot, GameRoomPlayerData player)
     {
-        this.m_iSlot = m_iSlot;
-        this.m_Player = m_Player;
+        m_iSlot = iSlot;
+        m_Player = player;
     }
 }
