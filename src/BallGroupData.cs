@@ -7,11 +7,11 @@ public class BallGroupData
 	
 	public BallGroupData()
 	{
-		m_vBallData = new BallData[5][];
-		for(int i=0; i<5; i++) 
+		m_vBallData = new BallData[Defs.CARD_DIMENSION][];
+		for(int i=0; i<Defs.CARD_DIMENSION; i++) 
 		{
-			m_vBallData[i] = new BallData[5];
-			for(int j=0; j<5; j++)
+			m_vBallData[i] = new BallData[Defs.CARD_DIMENSION];
+			for(int j=0; j<Defs.CARD_DIMENSION; j++)
 			{
 				m_vBallData[i][j] = new BallData();
 			}
@@ -23,7 +23,7 @@ public class BallGroupData
 	{
 		int iCol = BingoGameUtility.GetNumberCol(iNumber);
 		
-		for(int i=0; i<5; i++) 
+		for(int i=0; i<Defs.CARD_DIMENSION; i++) 
 		{
 			if(m_vBallData[i][iCol].iValue == iNumber)
 			{
@@ -43,9 +43,9 @@ public class BallGroupData
 		
 		int[] iBallDataIndice = new int[5*5];
 		int iIndex = 0;
-		for(int i=0; i<5; i++) 
+		for(int i=0; i<Defs.CARD_DIMENSION; i++) 
 		{
-			for(int j=0; j<5; j++)
+			for(int j=0; j<Defs.CARD_DIMENSION; j++)
 			{
 				iBallDataIndice[iIndex++] = m_vBallData[i][j].iValue;
 			}
@@ -64,9 +64,9 @@ public class BallGroupData
 		ArrayList ballDataArray = tableJson.ToArray("ballData");
 		
 		int iArrayIndex = 0;
-		for(int i=0; i<5; i++) 
+		for(int i=0; i<Defs.CARD_DIMENSION; i++) 
 		{
-			for(int j=0; j<5; j++)
+			for(int j=0; j<Defs.CARD_DIMENSION; j++)
 			{
 				m_vBallData[i][j].iValue = int.Parse( ballDataArray[iArrayIndex++].ToString() );
 			}
@@ -76,10 +76,10 @@ public class BallGroupData
 	private void PRINT(string sBefore)
 	{
 		string sPrint = "{";
-		for(int i=0; i<5; i++) 
+		for(int i=0; i<Defs.CARD_DIMENSION; i++) 
 		{
 			sPrint += "  {";
-			for(int j=0; j<5; j++)
+			for(int j=0; j<Defs.CARD_DIMENSION; j++)
 			{
 				sPrint += m_vBallData[i][j].iValue + ", ";
 			}

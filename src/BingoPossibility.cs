@@ -76,24 +76,24 @@ public class BingoChecker
 
     public static BingoPossibility[] m_vBingoPossibilities =
     {
-        new BingoPossibility(BingoPossibility.HorizontalLine(0, 5)),
-        new BingoPossibility(BingoPossibility.HorizontalLine(1, 5)),
-        new BingoPossibility(BingoPossibility.HorizontalLine(2, 5)),
-        new BingoPossibility(BingoPossibility.HorizontalLine(3, 5)),
-        new BingoPossibility(BingoPossibility.HorizontalLine(4, 5)),
+        new BingoPossibility(BingoPossibility.HorizontalLine(0, Defs.CARD_DIMENSION)),
+        new BingoPossibility(BingoPossibility.HorizontalLine(1, Defs.CARD_DIMENSION)),
+        new BingoPossibility(BingoPossibility.HorizontalLine(2, Defs.CARD_DIMENSION)),
+        new BingoPossibility(BingoPossibility.HorizontalLine(3, Defs.CARD_DIMENSION)),
+        new BingoPossibility(BingoPossibility.HorizontalLine(4, Defs.CARD_DIMENSION)),
 
-        new BingoPossibility(BingoPossibility.VerticalLine(0, 5)),
-        new BingoPossibility(BingoPossibility.VerticalLine(1, 5)),
-        new BingoPossibility(BingoPossibility.VerticalLine(2, 5)),
-        new BingoPossibility(BingoPossibility.VerticalLine(3, 5)),
-        new BingoPossibility(BingoPossibility.VerticalLine(4, 5)),
+        new BingoPossibility(BingoPossibility.VerticalLine(0, Defs.CARD_DIMENSION)),
+        new BingoPossibility(BingoPossibility.VerticalLine(1, Defs.CARD_DIMENSION)),
+        new BingoPossibility(BingoPossibility.VerticalLine(2, Defs.CARD_DIMENSION)),
+        new BingoPossibility(BingoPossibility.VerticalLine(3, Defs.CARD_DIMENSION)),
+        new BingoPossibility(BingoPossibility.VerticalLine(4, Defs.CARD_DIMENSION)),
 
         new BingoPossibility(new Point[] { new Point (0, 0), new Point (1, 1), new Point (2, 2), new Point (3, 3), new Point (4, 4) } ),
         new BingoPossibility(new Point[] { new Point (0, 4), new Point (1, 3), new Point (2, 2), new Point (3, 1), new Point (4, 0) } ),
         new BingoPossibility(new Point[] { new Point (0, 4), new Point (0, 0), new Point (2, 2), new Point (4, 4), new Point (4, 0)} ),
     };
 
-    public static BingoPossibility m_FullBingo = new BingoPossibility(BingoPossibility.SquareArea(0, 0, 5, 5));
+    public static BingoPossibility m_FullBingo = new BingoPossibility(BingoPossibility.SquareArea(0, 0, Defs.CARD_DIMENSION, Defs.CARD_DIMENSION));
 
     public static int HasBingo(BallData[][] balls, BINGO_MODE mode = BINGO_MODE.Sequence)
     {

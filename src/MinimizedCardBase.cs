@@ -30,12 +30,12 @@ public class MinimizedCardBase : MonoBehaviour, IBingoCard
 
     	m_bCreatedViews = true;
 
-        m_vNumberViews = new CardNumberBase[5][];
+        m_vNumberViews = new CardNumberBase[Defs.CARD_DIMENSION][];
         Vector3 localScale = NumberSample.transform.localScale;
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < Defs.CARD_DIMENSION; i++)
         {
-        	m_vNumberViews[i] = new CardNumberBase[5];
-            for (int j = 0; j < 5; j++)
+        	m_vNumberViews[i] = new CardNumberBase[Defs.CARD_DIMENSION];
+            for (int j = 0; j < Defs.CARD_DIMENSION; j++)
             {
                 CardNumberBase tempNum = (CardNumberBase)Instantiate(NumberSample);
                 tempNum.transform.parent = this.transform;
@@ -106,9 +106,9 @@ public class MinimizedCardBase : MonoBehaviour, IBingoCard
 
     public void ClearStates()
     {
-	    for (int i = 0; i < 5; i++)
+	    for (int i = 0; i < Defs.CARD_DIMENSION; i++)
 	    {
-	        for (int j = 0; j < 5; j++)
+	        for (int j = 0; j < Defs.CARD_DIMENSION; j++)
 	        {
 	        	SetBallState(i, j, BallData.STATES.Normal);
 	        }

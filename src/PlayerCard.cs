@@ -377,9 +377,9 @@ public class CardControllerBase : BingoGameComponentBase, IBingoCardController
         {
             PlayerCardBase card = m_vPlayerCard[iIndex].m_Card;
 
-            for(int iCol = 0; iCol < 5; iCol++)
+            for(int iCol = 0; iCol < Defs.CARD_DIMENSION; iCol++)
             {
-                for(int iRow = 0; iRow < 5; iRow++)
+                for(int iRow = 0; iRow < Defs.CARD_DIMENSION; iRow++)
                 {
                     card.GetNumberView(iCol, iRow).m_LabelNumber.SetCharacterSize(fSize);
                 }

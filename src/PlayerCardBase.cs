@@ -19,10 +19,10 @@ public class PlayerCardBase : BingoGameComponentBase, IBingoCard {
     protected Dictionary<PlayerCardNumber, GameObject> m_lTapObjects = new Dictionary<PlayerCardNumber , GameObject>();
 
     public virtual void CreateViews() {
-        this.m_vNumberViews = new PlayerCardNumber[5][];
-        for (int row = 0; row < 5; row++) {
-            this.m_vNumberViews[row] = new PlayerCardNumber[5];
-            for (int col = 0; col < 5; col++) {
+        this.m_vNumberViews = new PlayerCardNumber[Defs.CARD_DIMENSION][];
+        for (int row = 0; row < Defs.CARD_DIMENSION; row++) {
+            this.m_vNumberViews[row] = new PlayerCardNumber[Defs.CARD_DIMENSION];
+            for (int col = 0; col < Defs.CARD_DIMENSION; col++) {
                 PlayerCardNumber number = (PlayerCardNumber)Instantiate(this.NumberSample);
                 number.transform.parent = this.PlayerCardNumbersParent;
                 Vector3 viewPosition = GetViewPosition(row, col);
@@ -43,8 +43,8 @@ public class PlayerCardBase : BingoGameComponentBase, IBingoCard {
     public void UpdateAllNumbersInfo(BallGroupData data) {
         if (data != null) {
             m_BallGroupData = data;
-            for (int row = 0; row < 5; row++) {
-                for (int col = 0; col < 5; col++) {
+            for (int row = 0; row < Defs.CARD_DIMENSION; row++) {
+                for (int col = 0; col < Defs.CARD_DIMENSION; col++) {
                     BallData ball = data.m_vBallData[row][col];
                     PlayerCardNumber playerCard = this.m_vNumberViews[row][col];
 
@@ -120,8 +120,8 @@ public class PlayerCardBase : BingoGameComponentBase, IBingoCard {
     }
 
     public void ClearState() {
-        for (int row = 0; row < 5; row++) {
-            for (int col = 0; col < 5; col++) {
+        for (int row = 0; row < Defs.CARD_DIMENSION; row++) {
+            for (int col = 0; col < Defs.CARD_DIMENSION; col++) {
                 SetBallState(row, col, BallData.STATES.Normal);
             }
         }
@@ -227,8 +227,8 @@ public class PlayerCardBase : BingoGameComponentBase, IBingoCard {
 
     public void ClipNumbers(Rect3D rClipArea) {
         bool bUnclip = rClipArea.topLeft == Vector3.zero && rClipArea.topRight == Vector3.zero && rClipArea.bottomLeft == Vector3.zero;
-        for (int row = 0; row < 5; row++) {
-            for (int col = 0; col < 5; col++) {
+        for (int row = 0; row < Defs.CARD_DIMENSION; row++) {
+            for (int col = 0; col < Defs.CARD_DIMENSION; col++) {
                 if (bUnclip) {
                     this.m_vNumberViews[row][col].m_LabelNumber.Unclip();
                     this.m_vNumberViews[row][col].m_StatesObject.Unclip();
@@ -271,12 +271,12 @@ public class PlayerCardBase : BingoGameComponentBase, IBingoCard {
     public static BallGroupData tempInit()	{
         List<int> lArray = new List<int>();
         BallGroupData info = new BallGroupData();
-        for (int i = 0; i < 5; i++) {
+        for (int i = 0; i < Defs.CARD_DIMENSION; i++) {
             int start = 15 * i + 1;
             int[] randArray = tempRandom( start,start + 15);
             lArray = new List<int>(randArray);
 
-            for (int j = 0; j < 5; j++) {
+            for (int j = 0; j < Defs.CARD_DIMENSION; j++) {
                 BallData ball = info.m_vBallData[j][i];
                 ball.iValue	= lArray[j];
                 ball.m_Coord.row = j;
@@ -289,11 +289,11 @@ public class PlayerCardBase : BingoGameComponentBase, IBingoCard {
     }
 
     protected static int[] tempRandom(int min, int max) {
-        int[] retVal = new int[5];
-        for (int i = 0; i < 5; i++) {
+        int[] retVal = new int[Defs.CARD_DIMENSION];
+        for (int i = 0; i < Defs.CARD_DIMENSION; i++) {
             int rand = UnityEngine.Random.Range(min, max);
             bool bUnique = true;
-            for (int j = 0; j < 5; j++) {
+            for (int j = 0; j < Defs.CARD_DIMENSION; j++) {
                 if (rand == retVal[j]) {
                     bUnique = false;
                 }

@@ -13,11 +13,11 @@ public class SequenceTutorial : MonoBehaviour
     protected void Start()
     {
         Vector2 vDistance = new Vector2(0.225f, 0.225f);
-        m_vSlot = new UIStateToggleBtn[5][];
-        for (int r = 0; r < 5; ++r)
+        m_vSlot = new UIStateToggleBtn[Defs.CARD_DIMENSION][];
+        for (int r = 0; r < Defs.CARD_DIMENSION; ++r)
         {
-            m_vSlot[r] = new UIStateToggleBtn[5];
-            for (int c = 0; c < 5; ++c)
+            m_vSlot[r] = new UIStateToggleBtn[Defs.CARD_DIMENSION];
+            for (int c = 0; c < Defs.CARD_DIMENSION; ++c)
             {
                 UIStateToggleBtn slot = (UIStateToggleBtn)GameObject.Instantiate(SlotSample);
                 slot.transform.parent = SlotParent;
@@ -49,9 +49,9 @@ public class SequenceTutorial : MonoBehaviour
     {
         m_iCurrentSequence = -1;
 
-        for (int r = 0; r < 5; ++r)
+        for (int r = 0; r < Defs.CARD_DIMENSION; ++r)
         {
-            for (int c = 0; c < 5; ++c)
+            for (int c = 0; c < Defs.CARD_DIMENSION; ++c)
             {
                 m_vSlot[r][c].SetToggleState(0);
             }
